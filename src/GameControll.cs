@@ -899,7 +899,7 @@ public class GameControll : MonoBehaviour
 		view.gameGoldCoinTxt.gameObject.SetActive(value: false);
 		view.mainGoldCoinTxt.gameObject.SetActive(value: true);
 		playerhavecoinTemp = 0;
-		view.OverPanelChange(overShow: true);
+		view.OverPanelChange(needOpen: true);
 		CheckBestToday();
 		AudioManager.Instance.short2Audio.Stop();
 		view.deadAdPanel.gameObject.SetActive(value: false);

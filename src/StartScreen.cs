@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using AppAdvisory.Media;
 public class StartScreen : FSMState
 {
     [HideInInspector]
