@@ -25,6 +25,8 @@ namespace UnityEngine
         /// <summary>Exceptions thrown by script messages, as Unity logs and survives them.</summary>
         public static readonly List<Exception> Errors = new List<Exception>();
         public static bool QuitRequested { get; internal set; }
+        /// <summary>The scene's root objects, in the order they were made.</summary>
+        public static IReadOnlyList<GameObject> Roots => roots;
 
         internal static void Print(string line) => Output?.Invoke(line);
 

@@ -1,0 +1,187 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.AndroidDevice;
+using UnityEngine.UI;
+
+/// <summary>
+/// Does Unity's part: sets up the engine stand-in, starts the server stand-in and points the game
+/// at it, loads the scene, and steps frames only when a command asks.
+/// </summary>
+public class GameHost : IDisposable
+{
+    public const string Help = @"commands:
+  wait SECONDS                  run the game that long (60 frames a second)
+  click PATH                    tap the button at that hierarchy path
+  toggle PATH on|off            set the toggle at that path
+  type PATH TEXT                type into the input field at that path
+  drag X1 Y1 X2 Y2 [SECONDS]    press, move, hold and release, in screen pixels (y up)
+  key escape                    press the back key
+  background | foreground       the app leaves or regains the screen
+  show                          the screen as text
+  prefs                         the saved PlayerPrefs
+  help | quit";
+
+    public GameServer Server { get; }
+
+    public GameHost(string dataFolder, int width = 1080, int height = 1920, int? seed = null)
+    {
+        Engine.Reset();
+        string data = Path.GetFullPath(dataFolder);
+        Directory.CreateDirectory(data);
+        Application.persistentDataPath = data;
+        PlayerPrefs.UseFile(Path.Combine(data, "prefs.json"));
+        Screen.width = width;
+        Screen.height = height;
+        if (seed.HasValue) UnityEngine.Random.InitState(seed.Value);
+        Application.version = Device.VersionName;
+        Server = new GameServer(GlobalData.AppSecret, GameServer.LoadSettings(Path.Combine(data, "server.json")));
+        foreach (FieldInfo f in typeof(GlobalData).GetFields(BindingFlags.Public | BindingFlags.Static))
+            if (f.GetValue(null) is string url && url.StartsWith("http"))
+                f.SetValue(null, Regex.Replace(url, "^https?://[^/]+", Server.BaseUrl));
+        Input.SetMouse(new Vector2(width / 2f, height / 2f), false);
+        Engine.SceneBuilder = Scene.Build;
+        Engine.LoadScene();
+    }
+
+    public bool Quit => Engine.QuitRequested;
+
+    /// <summary>Steps the frames, stopping early when the game quits.</summary>
+    public void Frames(int count)
+    {
+        for (int i = 0; i < count && !Engine.QuitRequested; i++) Engine.Step();
+    }
+
+    public void Wait(float seconds) => Frames((int)Math.Round(seconds * 60));
+
+    private static void Say(string line) => Engine.Output?.Invoke(line);
+
+    /// <summary>Finds an object by its hierarchy path from a root, inactive ones included.</summary>
+    public static GameObject Find(string path)
+    {
+        int slash = path.IndexOf('/');
+        string rootName = slash < 0 ? path : path.Substring(0, slash);
+        foreach (GameObject root in Engine.Roots)
+        {
+            if (root.name != rootName) continue;
+            if (slash < 0) return root;
+            Transform t = root.transform.Find(path.Substring(slash + 1));
+            if (t != null) return t.gameObject;
+        }
+        return null;
+    }
+
+    public static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+
+    private static T Control<T>(string path) where T : Selectable
+    {
+        GameObject go = Find(path);
+        T control = go == null ? null : go.GetComponent<T>();
+        if (control == null) Say($"no {typeof(T).Name.ToLowerInvariant()} at {path}");
+        else if (!go.activeInHierarchy || !control.enabled) Say($"{path} is not on screen");
+        else if (!control.interactable) Say($"{path} is not interactable");
+        else return control;
+        return null;
+    }
+
+    /// <summary>Runs one typed command; what it shows goes to the engine's output.</summary>
+    public void Run(string line)
+    {
+        string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0) return;
+        float F(int i) => float.Parse(words[i], CultureInfo.InvariantCulture);
+        try
+        {
+            switch (words[0])
+            {
+                case "wait": Wait(F(1)); break;
+                case "click":
+                    Control<Button>(words[1])?.onClick.Invoke();
+                    Frames(1);
+                    break;
+                case "toggle":
+                    Toggle toggle = Control<Toggle>(words[1]);
+                    if (toggle != null) toggle.isOn = words[2] == "on";
+                    Frames(1);
+                    break;
+                case "type":
+                    InputField field = Control<InputField>(words[1]);
+                    if (field != null) field.text = string.Join(" ", words.Skip(2));
+                    Frames(1);
+                    break;
+                case "drag": Drag(new Vector2(F(1), F(2)), new Vector2(F(3), F(4)), words.Length > 5 ? F(5) : 0.5f); break;
+                case "key":
+                    if (words[1] != "escape") { Say("only: key escape"); break; }
+                    Input.PressKey(KeyCode.Escape);
+                    Frames(1);
+                    break;
+                case "background":
+                    Engine.BroadcastMessage("OnApplicationPause", true);
+                    Engine.BroadcastMessage("OnApplicationFocus", false);
+                    Frames(1);
+                    break;
+                case "foreground":
+                    Engine.BroadcastMessage("OnApplicationPause", false);
+                    Engine.BroadcastMessage("OnApplicationFocus", true);
+                    Frames(1);
+                    break;
+                case "show": Say(Show()); break;
+                case "prefs":
+                    foreach (var pair in PlayerPrefs.All().OrderBy(p => p.Key, StringComparer.Ordinal)) Say($"{pair.Key} = {pair.Value}");
+                    break;
+                case "help": Say(Help); break;
+                case "quit": Application.Quit(); break;
+                default: Say("unknown command; type help"); break;
+            }
+        }
+        catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
+        {
+            Say("bad arguments; type help");
+        }
+    }
+
+    /// <summary>Press at from, move to to within a quarter second, hold there, release when the time is up.</summary>
+    public void Drag(Vector2 from, Vector2 to, float seconds)
+    {
+        int frames = Math.Max(2, (int)Math.Round(seconds * 60));
+        int moveFrames = Math.Min(frames - 1, 15);
+        Input.SetMouse(from, true);
+        Frames(1);
+        for (int i = 1; i < frames; i++)
+        {
+            Input.SetMouse(Vector2.Lerp(from, to, Math.Min(1f, (float)i / moveFrames)), true);
+            Frames(1);
+        }
+        Input.SetMouse(to, false);
+        Frames(1);
+    }
+
+    public static string Show()
+    {
+        var sb = new StringBuilder();
+        GameControll ctr = GameControll.Instance;
+        if (ctr != null)
+        {
+            GameDataBase d = ctr.data;
+            Vector3 cat = ctr.player.transform.position;
+            sb.AppendLine($"state {ctr.gameState}  score {d.currentScore}  best {d.bestScore}  coins {d.PlayerHaveGoldCoin}  run coins {d.GoldCoin}  cans {d.catCanNum}  revive cards {d.playerReviveCard}");
+            sb.AppendLine($"cat at ({cat.x:F2}, {cat.y:F2}) on rope {ctr.player.currentLineID}, {ctr.player.state}");
+        }
+        foreach (GameObject root in Engine.Roots)
+        {
+            if (!root.activeInHierarchy) continue;
+            foreach (Text t in root.GetComponentsInChildren<Text>())
+                if (t.gameObject.activeInHierarchy && t.enabled && t.text != "") sb.AppendLine($"text {PathOf(t.transform)}: {t.text.Replace("\n", " / ")}");
+            foreach (Button b in root.GetComponentsInChildren<Button>())
+                if (b.gameObject.activeInHierarchy && b.enabled) sb.AppendLine($"button {PathOf(b.transform)}{(b.interactable ? "" : " (not interactable)")}");
+        }
+        return sb.ToString().TrimEnd();
+    }
+
+    public void Dispose() => Server.Dispose();
+}
