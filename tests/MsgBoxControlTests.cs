@@ -5,34 +5,12 @@ using Xunit;
 
 public class MsgBoxControlTests
 {
-    private static Text title;
-    private static GameObject root;
-
-    private static void BuildBox()
-    {
-        Engine.Reset();
-        Engine.SceneBuilder = () =>
-        {
-            var box = new GameObject("uiMessageBox");
-            root = new GameObject("root");
-            root.transform.SetParent(box.transform);
-            root.SetActive(false);
-            title = new GameObject("title", typeof(Text)).GetComponent<Text>();
-            title.transform.SetParent(root.transform);
-            new GameObject("content", typeof(Text)).transform.SetParent(root.transform);
-            var ok = new GameObject("btnOk");
-            ok.transform.SetParent(root.transform);
-            new GameObject("Text", typeof(Text)).transform.SetParent(ok.transform);
-            new GameObject("btnClose").transform.SetParent(root.transform);
-            box.AddComponent<uiMessageBox>();
-        };
-        Engine.LoadScene();
-    }
-
     [Fact]
     public void BoxesShowOneAtATimeInPushOrderAndCloseDropsTheHead()
     {
-        BuildBox();
+        using var game = new TestGame().Start();
+        Text title = game.Find("uiMessageBox/root/title").GetComponent<Text>();
+        GameObject root = game.Find("uiMessageBox/root");
         var calls = new List<string>();
         MsgBoxControl box = MsgBoxControl.Instance;
         box.Push(enumMsgBoxType.enumMsgBox_AcceptCancel, "a", (ok, data) => calls.Add($"{ok} {data}"), "first", 0f, "A");

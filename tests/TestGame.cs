@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// One start of the game through the host, in its own data folder; Start again on the same folder
+/// is a later start of the app, with the statics a new process would have.
+/// </summary>
+public sealed class TestGame : IDisposable
+{
+    public readonly string Data;
+    public readonly List<string> Output = new List<string>();
+    public GameHost Host { get; private set; }
+
+    public TestGame(string serverSettingsJson = null)
+    {
+        Data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Data);
+        if (serverSettingsJson != null) File.WriteAllText(Path.Combine(Data, "server.json"), serverSettingsJson);
+    }
+
+    /// <summary>Starts the app, as a fresh process would.</summary>
+    public TestGame Start(int seed = 1)
+    {
+        Host?.Dispose();
+        GameControll.already1stLoad = false;
+        GameControll.needRestartStatic = false;
+        GameDataBase.gameCount = 0;
+        GameDataBase.gameScore5Count = 0;
+        Clear(typeof(MsgBoxControl), "_instance");
+        Clear(typeof(SingletonBase<TrackEventPlugin>), "_instance");
+        Clear(typeof(SingletonBase<SystemToolPlugin>), "_instance");
+        Tracking.Instance.recorded.Clear();
+        Output.Clear();
+        Engine.Output = Output.Add;
+        Host = new GameHost(Data, seed: seed);
+        return this;
+    }
+
+    private static void Clear(Type type, string field) =>
+        type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+
+    public GameControll Ctr => GameControll.Instance;
+    public GameView View => GameControll.Instance.view;
+    public void Run(params string[] commands) { foreach (string c in commands) Host.Run(c); }
+    public bool Printed(string text) => Output.Any(l => l != null && l.Contains(text));
+    public GameObject Find(string path) => GameHost.Find(path);
+
+    /// <summary>Start, then the tap that enters the menu.</summary>
+    public TestGame StartToMenu(int seed = 1)
+    {
+        Start(seed);
+        Run("wait 0.3", "click GameView/Canvas/StartScreen", "wait 0.1");
+        return this;
+    }
+
+    public void Dispose()
+    {
+        Host?.Dispose();
+        Engine.Output = Console.WriteLine;
+        try { Directory.Delete(Data, true); } catch (IOException) { }
+    }
+}
