@@ -418,13 +418,16 @@ public static class Scene
         return Off(go);
     }
 
+    /// <summary>Walkers and flyers start walking; standing ones and the follower start idle.</summary>
     private static T Enemy<T>(string name, EnemyType type, int layer, float gravity) where T : EnemyCtr
     {
         var go = new GameObject(name, typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(Rigidbody2D), typeof(AudioSource)) { tag = "Enemy", layer = layer };
+        go.GetComponent<BoxCollider2D>().size = new Vector2(0.8f, 0.8f);
         go.GetComponent<Rigidbody2D>().gravityScale = gravity;
         go.GetComponent<Rigidbody2D>().freezeRotation = true;
         T enemy = go.AddComponent<T>();
         enemy.enemyType = type;
+        enemy.state = type == EnemyType.Partrol || type == EnemyType.RushOut || type == EnemyType.FlyPartrol ? EnemyState.fol : EnemyState.idle;
         enemy.idle = Sprites(name + "Idle", 4);
         enemy.moveList = Sprites(name + "Move", 4);
         Off(go);
