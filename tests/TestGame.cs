@@ -57,6 +57,41 @@ public sealed class TestGame : IDisposable
         return this;
     }
 
+    /// <summary>Start, menu, then Play: the cat lands on rope 1.</summary>
+    public TestGame Play(int seed = 1)
+    {
+        StartToMenu(seed);
+        Run("click GameView/Canvas/MenuView/Play", "wait 2");
+        return this;
+    }
+
+    public PlayerCtr Cat => Ctr.player;
+    public Line Rope(int id) => Ctr.lineGroupCtr.lineDic[id];
+
+    /// <summary>Takes every enemy off the ropes (and the risen bottom hazard back down), so a test sees only its own.</summary>
+    public void ClearEnemies()
+    {
+        foreach (EnemyCtr e in Ctr.enemyList) if (e != null) UnityEngine.Object.Destroy(e.gameObject);
+        Ctr.enemyList.Clear();
+        Ctr.bottomKill.needMoveUp = false;
+        Run("wait 0.05");
+    }
+
+    /// <summary>Keeps the bottom hazard from rising, as right after a revive (PlayerCtr.deadScore).</summary>
+    public void HoldHazard() => Cat.deadScore = int.MaxValue;
+
+    /// <summary>Places enemy prefab number pool at x on the rope, as GameControll.CauculateAiSpawn would.</summary>
+    public EnemyCtr Spawn(int pool, Line rope, float x)
+    {
+        typeof(GameControll).GetField("spawnAIIndex", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Ctr, pool);
+        typeof(GameControll).GetMethod("BuildEnemy", BindingFlags.NonPublic | BindingFlags.Instance)
+            .Invoke(Ctr, new object[] { new Vector3(x, rope.transform.position.y + 2, 0), rope });
+        return Ctr.enemyList[Ctr.enemyList.Count - 1];
+    }
+
+    /// <summary>A straight drag down of the given length in pixels, held for the given time.</summary>
+    public void DragDown(int pixels = 500, float seconds = 0.5f) => Run($"drag 540 1000 540 {1000 - pixels} {seconds}");
+
     public void Dispose()
     {
         Host?.Dispose();
