@@ -89,6 +89,14 @@ public sealed class TestGame : IDisposable
         return Ctr.enemyList[Ctr.enemyList.Count - 1];
     }
 
+    /// <summary>An enemy right beside the cat: the run ends (Over takes 1.5 s).</summary>
+    public void Die()
+    {
+        ClearEnemies();
+        Spawn(0, Cat.currentLine, Cat.transform.position.x + 0.5f);
+        Run("wait 2");
+    }
+
     /// <summary>A straight drag down of the given length in pixels, held for the given time.</summary>
     public void DragDown(int pixels = 500, float seconds = 0.5f) => Run($"drag 540 1000 540 {1000 - pixels} {seconds}");
 
