@@ -15,6 +15,9 @@ public static class Scene
     /// <summary>A drag of about 410 screen pixels gives the full normal force, which carries the cat one rope up.</summary>
     public const float JumpSensitivity = 4f, MaxNormalPower = 1650f, MaxPower = 2300f;
 
+    /// <summary>The price tags the skin store's items show, by skin id.</summary>
+    private static readonly int[] Prices = { 0, 400, 800, 999999, 200, 400, 800, 1600, 200, 400, 800, 1600, 200, 400, 800, 1600 };
+
     private static GameObject Node(Transform parent, string path, params Type[] types)
     {
         Transform t = parent;
@@ -139,7 +142,7 @@ public static class Scene
         Add<Button>(menu, "7DayGiftPanel/Adsx2Gold");
         for (int i = 0; i < 7; i++)
         {
-            Add<Button>(menu, $"7DayGiftPanel/GiftGrid/Day{i}");
+            Add<Button>(menu, $"7DayGiftPanel/GiftGrid/Day{i}").interactable = false;
             Add<Image>(menu, $"7DayGiftPanel/GiftGrid/Day{i}/GiftHasMask");
             Add<Image>(menu, $"7DayGiftPanel/GiftGrid/Day{i}/HaveMark");
         }
@@ -228,7 +231,7 @@ public static class Scene
                 idle.isSkinAni = true;
                 idle.isSkinStore = true;
                 idle.skinID = g * 4 + i;
-                Add<Text>(item.transform, "NeedMoney");
+                Add<Text>(item.transform, "NeedMoney").text = Prices[g * 4 + i].ToString();
             }
         }
         skinView.gameObject.AddComponent<SkinScrollView>();

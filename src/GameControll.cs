@@ -1419,6 +1419,10 @@ public class GameControll : MonoBehaviour
 		view.animalProcess.fillAmount = (float)data.animalItemNum / 10f;
 		view.skinNumTxt.text = data.skinItemNum.ToString();
 		view.animalNumTxt.text = data.animalItemNum.ToString();
+		view.getSkinItemBtn.gameObject.SetActive(data.skinItemNum >= 10);
+		view.skinProcessOBJ.gameObject.SetActive(data.skinItemNum < 10);
+		view.getAnimalItemBtn.gameObject.SetActive(data.animalItemNum >= 10);
+		view.animaProcessOBJ.gameObject.SetActive(data.animalItemNum < 10);
 	}
 
 	public bool CheckAnimalAllHave()
