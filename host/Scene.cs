@@ -71,7 +71,6 @@ public static class Scene
         var go = new GameObject("AudioManager");
         AudioManager audio = go.AddComponent<AudioManager>();
         audio.mainAudio = go.AddComponent<AudioSource>();
-        audio.mainAudio.loop = true;
         audio.shortAudio = go.AddComponent<AudioSource>();
         audio.short2Audio = go.AddComponent<AudioSource>();
         foreach (string clip in new[] { "menuMusic", "gameMusic", "getItem", "beHit", "fireWork", "eatReviveCard", "eatCan", "wheelRound", "jump", "followEnemyJump", "followEnemyRdy" })

@@ -182,14 +182,14 @@ public class MenuFeatureTests
         game.Die();
         Assert.False(game.Find(take).GetComponent<Button>().interactable);
         Assert.Matches("^0:0:(29|30)$", game.View.deadGiftTxt.text);
-        game.Ctr.data.todayDeadGiftDate -= 30;
+        game.Ctr.data.todayDeadGiftDate -= 31;
         game.Run("wait 0.1", "click " + take);
         Assert.Equal(30, game.Ctr.data.PlayerHaveGoldCoin);
         Assert.Equal(2, PlayerPrefs.GetInt("CyberCatTodayDeadGift"));
 
         PlayerPrefs.SetInt("CyberCatTodayDeadGift", 6);
         game.Run("click GameView/Canvas/OverView/OverPanel/Restart", "wait 2");
-        game.Ctr.data.todayDeadGiftDate -= 3600;
+        game.Ctr.data.todayDeadGiftDate -= 3601;
         game.Die();
         game.Run("click " + take);
         Assert.Equal(130, game.Ctr.data.PlayerHaveGoldCoin);
@@ -198,7 +198,10 @@ public class MenuFeatureTests
         game.Run("click GameView/Canvas/OverView/OverPanel/Restart", "wait 2");
         game.Die();
         Assert.Equal(0, game.Ctr.data.todayDeadGiftIndex);
-        game.Run("click " + take);
+        // The new day's start is stored rounded to the second, so it may lie up to half a
+        // second ahead of the wall clock the gift's wait is measured on.
+        game.Ctr.data.todayDeadGiftDate -= 1;
+        game.Run("wait 0.1", "click " + take);
         Assert.Equal(140, game.Ctr.data.PlayerHaveGoldCoin);
     }
 }

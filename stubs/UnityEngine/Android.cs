@@ -14,7 +14,7 @@ namespace UnityEngine
         public AndroidJavaException(string message) : base(message) { }
     }
 
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         private static readonly Dictionary<string, Type> classes = new Dictionary<string, Type>
         {
@@ -82,7 +82,6 @@ namespace UnityEngine
             if (p != null) return Wrap<T>(p.GetValue(null));
             throw new AndroidJavaException("java.lang.NoSuchFieldError: " + fieldName);
         }
-        public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

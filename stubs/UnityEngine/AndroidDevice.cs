@@ -88,7 +88,6 @@ namespace UnityEngine.AndroidDevice
     public class CompressFormat
     {
         public static readonly CompressFormat JPEG = new CompressFormat("JPEG");
-        public static readonly CompressFormat PNG = new CompressFormat("PNG");
         private readonly string name;
         private CompressFormat(string name) { this.name = name; }
         public override string ToString() => name;

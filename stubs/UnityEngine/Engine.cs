@@ -363,7 +363,6 @@ namespace UnityEngine
             go.transform.localPosition = src.transform.localPosition;
             go.transform.localScale = src.transform.localScale;
             go.transform.rotation = src.transform.rotation;
-            if (src.transform is RectTransform r) ((RectTransform)go.transform).sizeDelta = r.sizeDelta;
             if (!src.activeSelf) go.SetActive(false);
             foreach (Component c in src.components)
             {

@@ -21,7 +21,7 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
-    public class UnityWebRequest : IDisposable
+    public class UnityWebRequest
     {
         private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         private readonly Dictionary<string, string> headers = new Dictionary<string, string>();
@@ -67,6 +67,5 @@ namespace UnityEngine.Networking
             return new UnityWebRequestAsyncOperation { isDone = true };
         }
 
-        public void Dispose() { }
     }
 }

@@ -61,7 +61,6 @@ namespace UnityEngine
         public int layer;
         public Transform transform { get; private set; }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] types)
         {
             this.name = name;
@@ -102,7 +101,6 @@ namespace UnityEngine
             return null;
         }
         public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().Length > 0 ? GetComponentsInChildren<T>()[0] : default;
-        public T GetComponentInChildren<T>(bool includeInactive) => GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(true);
         /// <summary>Depth-first, this object first; inactive children are included.</summary>
         public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -128,11 +126,7 @@ namespace UnityEngine
             else if (wasActive && !isActive) Engine.DeactivateTree(this);
         }
 
-        public bool CompareTag(string t) => tag == t;
-
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool found = false;
@@ -156,7 +150,6 @@ namespace UnityEngine
                 if (go.tag == tag && go.activeInHierarchy) return go;
             return null;
         }
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
     }
 
     public class Component : Object
@@ -170,9 +163,6 @@ namespace UnityEngine
         public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
-        public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObject.GetComponentsInChildren<T>(includeInactive);
-        public bool CompareTag(string t) => gameObject.tag == t;
-        public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
         public void SendMessage(string methodName, SendMessageOptions options) => gameObject.SendMessage(methodName, options);
         public void SendMessage(string methodName, object value, SendMessageOptions options) => gameObject.SendMessage(methodName, value, options);
     }
@@ -193,7 +183,6 @@ namespace UnityEngine
                 }
             }
         }
-        public bool isActiveAndEnabled => m_Enabled && gameObject.activeInHierarchy;
     }
 
     public class Coroutine
@@ -214,11 +203,9 @@ namespace UnityEngine
             MethodInfo m = Engine.FindMethod(GetType(), methodName);
             return m == null ? null : StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new object[] { null }));
         }
-        public void StopAllCoroutines() => Engine.StopCoroutines(this);
-        public static void print(object message) => Debug.Log(message);
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform m_Parent;
         internal readonly List<Transform> children = new List<Transform>();
@@ -226,11 +213,10 @@ namespace UnityEngine
         public Vector3 localScale = Vector3.one;
         public Quaternion rotation = Quaternion.identity;
 
-        public Transform parent { get => m_Parent; set => SetParent(value, true); }
+        public Transform parent => m_Parent;
         public Transform root => m_Parent == null ? this : m_Parent.root;
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         public Vector3 position
         {
@@ -262,7 +248,6 @@ namespace UnityEngine
             set { eulerAngles = new Vector3(0, 0, Mathf.Atan2(value.y, value.x) * 180f / Mathf.PI); }
         }
 
-        public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
         {
             Vector3 world = position;
@@ -303,7 +288,6 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        public Vector2 sizeDelta;
     }
 
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }

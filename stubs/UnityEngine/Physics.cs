@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7 }
+    public enum RigidbodyConstraints2D { FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4 }
 
     public class Rigidbody2D : Component
     {
@@ -28,17 +28,9 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
         public Rigidbody2D attachedRigidbody => GetComponent<Rigidbody2D>();
         internal virtual Vector2 HalfSize => new Vector2(0.5f, 0.5f);
-        internal Vector2 Center
-        {
-            get
-            {
-                Vector3 s = transform.lossyScale;
-                return (Vector2)transform.position + new Vector2(offset.x * s.x, offset.y * s.y);
-            }
-        }
+        internal Vector2 Center => transform.position;
         internal Vector2 Half
         {
             get
@@ -48,7 +40,6 @@ namespace UnityEngine
                 return new Vector2(Math.Abs(h.x * s.x), Math.Abs(h.y * s.y));
             }
         }
-        public Bounds bounds => new Bounds(Center, Half * 2);
     }
 
     public class BoxCollider2D : Collider2D
@@ -67,10 +58,8 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
     }
 
     public static class Physics2D
@@ -151,7 +140,7 @@ namespace UnityEngine
         private static void Deliver(Collider2D self, Collider2D other, string message, bool trigger)
         {
             if (self.destroyed || other.destroyed) return;
-            object arg = trigger ? (object)other : new Collision2D { collider = other, otherCollider = self };
+            object arg = trigger ? (object)other : new Collision2D { collider = other, };
             foreach (Component c in self.gameObject.components.ToArray())
                 if (c is MonoBehaviour mb && !mb.destroyed && mb.awoken) Engine.Send(mb, message, arg);
         }

@@ -15,15 +15,12 @@ namespace UnityEngine
         public static float timeScale = 1f;
         public static int frameCount { get; private set; }
         public static double timeAsDouble { get; private set; }
-        public static float time => (float)timeAsDouble;
         public static float deltaTime => FrameSeconds * timeScale;
-        public static float fixedDeltaTime => FrameSeconds * timeScale;
-        public static float unscaledDeltaTime => FrameSeconds;
         internal static void BeginFrame() { frameCount++; timeAsDouble += deltaTime; }
         internal static void Reset() { frameCount = 0; timeAsDouble = 0; timeScale = 1f; }
     }
 
-    public enum KeyCode { None = 0, Escape = 27 }
+    public enum KeyCode { Escape = 27 }
 
     /// <summary>Mouse and keys for the current frame, fed by the host before each frame.</summary>
     public static class Input
@@ -55,7 +52,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5f;
-        public bool orthographic = true;
         public static Camera main
         {
             get
@@ -85,7 +81,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Engine.Print(message?.ToString());
-        public static void LogWarning(object message) => Engine.Print("warning: " + message);
         public static void LogError(object message) => Engine.Print("error: " + message);
     }
 
@@ -169,10 +164,9 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Sprite() { name = "blank"; }
-        public Bounds bounds => new Bounds(Vector3.zero, Vector3.one);
     }
     public class Material : Object { }
-    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
+    public enum TextureFormat { RGB24 = 3 }
 
     /// <summary>Nothing is drawn, so a read of the screen gives a blank image of its size.</summary>
     public class Texture2D : Object
@@ -189,7 +183,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public string sortingLayerName = "Default";
-        public Material material;
         public Bounds bounds => new Bounds(transform.position, new Vector3(Math.Abs(transform.lossyScale.x), Math.Abs(transform.lossyScale.y), 0));
     }
     public class SpriteRenderer : Renderer
@@ -202,7 +195,6 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool loop;
         public bool isPlaying { get; private set; }
         public AudioClip lastOneShot { get; private set; }
         public void Play() { isPlaying = enabled; }

@@ -58,7 +58,6 @@ namespace UnityEngine.UI
     {
         public Sprite sprite;
         public float fillAmount = 1f;
-        public Material material;
     }
 
     public class Selectable : Behaviour
