@@ -172,9 +172,17 @@ public class MenuFeatureTests
     public void TheGameOverGiftGrowsWithEachClaimAndWaitsLongerEachTime()
     {
         using var game = new TestGame().Play();
-        game.Die();
         const string take = "GameView/Canvas/OverView/OverPanel/IMG/TakeReWard";
-        game.Run("click " + take);
+        // The gift's wait runs on the wall clock, and its start is kept rounded to the second (up
+        // to half a second ahead): the game runs faster than that clock here, so a wait of
+        // seconds is passed by moving the start back seconds + 1.
+        void ClaimAfter(int seconds)
+        {
+            game.Ctr.data.todayDeadGiftDate -= seconds + 1;
+            game.Run("wait 0.1", "click " + take);
+        }
+        game.Die();
+        ClaimAfter(0);
         Assert.Equal(10, game.Ctr.data.PlayerHaveGoldCoin);
         Assert.False(game.Find(take).activeSelf);
 
@@ -182,26 +190,21 @@ public class MenuFeatureTests
         game.Die();
         Assert.False(game.Find(take).GetComponent<Button>().interactable);
         Assert.Matches("^0:0:(29|30)$", game.View.deadGiftTxt.text);
-        game.Ctr.data.todayDeadGiftDate -= 31;
-        game.Run("wait 0.1", "click " + take);
+        ClaimAfter(30);
         Assert.Equal(30, game.Ctr.data.PlayerHaveGoldCoin);
         Assert.Equal(2, PlayerPrefs.GetInt("CyberCatTodayDeadGift"));
 
         PlayerPrefs.SetInt("CyberCatTodayDeadGift", 6);
         game.Run("click GameView/Canvas/OverView/OverPanel/Restart", "wait 2");
-        game.Ctr.data.todayDeadGiftDate -= 3601;
         game.Die();
-        game.Run("click " + take);
+        ClaimAfter(3600);
         Assert.Equal(130, game.Ctr.data.PlayerHaveGoldCoin);
 
         PlayerPrefs.SetInt("CybeCatDate", int.Parse(System.DateTime.Today.AddDays(-1).ToString("yyyyMMdd")));
         game.Run("click GameView/Canvas/OverView/OverPanel/Restart", "wait 2");
         game.Die();
         Assert.Equal(0, game.Ctr.data.todayDeadGiftIndex);
-        // The new day's start is stored rounded to the second, so it may lie up to half a
-        // second ahead of the wall clock the gift's wait is measured on.
-        game.Ctr.data.todayDeadGiftDate -= 1;
-        game.Run("wait 0.1", "click " + take);
+        ClaimAfter(0);
         Assert.Equal(140, game.Ctr.data.PlayerHaveGoldCoin);
     }
 }
