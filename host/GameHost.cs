@@ -143,6 +143,12 @@ public class GameHost : IDisposable
         {
             Say("bad arguments; type help");
         }
+        catch (Exception e)
+        {
+            // A script's exception in a tap is logged and the game goes on, as in Unity.
+            Engine.Errors.Add(e);
+            Say(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
+        }
     }
 
     /// <summary>Press at from, move to to within a quarter second, hold there, release when the time is up.</summary>

@@ -292,7 +292,7 @@ public static class Scene
                 Node(bg, $"Piece{p}/Neon", typeof(SpriteRenderer), typeof(BlendModeEffect));
             }
         }
-        Add<RedLight>(r, "BG0/Piece0/RedLight").gameObject.AddComponent<SpriteRenderer>();
+        Add<RedLight>(gp, "SceneGroup/RedLight").gameObject.AddComponent<SpriteRenderer>();
         return view;
     }
 

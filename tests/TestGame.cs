@@ -100,9 +100,11 @@ public sealed class TestGame : IDisposable
     /// <summary>A straight drag down of the given length in pixels, held for the given time.</summary>
     public void DragDown(int pixels = 500, float seconds = 0.5f) => Run($"drag 540 1000 540 {1000 - pixels} {seconds}");
 
+    /// <summary>Ends the test; an exception a script threw on the way (logged, as Unity does) fails it.</summary>
     public void Dispose()
     {
         Host?.Dispose();
+        Xunit.Assert.Empty(Engine.Errors);
         Engine.Output = Console.WriteLine;
         try { Directory.Delete(Data, true); } catch (IOException) { }
     }
