@@ -94,7 +94,17 @@ public class GameHost : IDisposable
     {
         string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return;
-        float F(int i) => float.Parse(words[i], CultureInfo.InvariantCulture);
+        var need = new System.Collections.Generic.Dictionary<string, int> { ["wait"] = 2, ["click"] = 2, ["toggle"] = 3, ["type"] = 2, ["drag"] = 5, ["key"] = 2 };
+        var numbers = new System.Collections.Generic.List<float>();
+        foreach (string w in words.Skip(1))
+            numbers.Add(float.TryParse(w, NumberStyles.Float, CultureInfo.InvariantCulture, out float n) ? n : float.NaN);
+        bool numeric = words[0] != "wait" && words[0] != "drag" || numbers.All(n => !float.IsNaN(n));
+        if (need.TryGetValue(words[0], out int count) && words.Length < count || !numeric)
+        {
+            Say("bad arguments; type help");
+            return;
+        }
+        float F(int i) => numbers[i - 1];
         try
         {
             switch (words[0])
@@ -138,10 +148,6 @@ public class GameHost : IDisposable
                 case "quit": Application.Quit(); break;
                 default: Say("unknown command; type help"); break;
             }
-        }
-        catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
-        {
-            Say("bad arguments; type help");
         }
         catch (Exception e)
         {
