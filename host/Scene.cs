@@ -75,6 +75,9 @@ public static class Scene
         audio.short2Audio = go.AddComponent<AudioSource>();
         foreach (string clip in new[] { "menuMusic", "gameMusic", "getItem", "beHit", "fireWork", "eatReviveCard", "eatCan", "wheelRound", "jump", "followEnemyJump", "followEnemyRdy" })
             typeof(AudioManager).GetField(clip).SetValue(audio, new AudioClip { name = clip });
+        // The music source starts on the menu music, as it plays on awake.
+        audio.mainAudio.clip = audio.menuMusic;
+        audio.mainAudio.Play();
     }
 
     private static void BuildMessageBox()

@@ -195,10 +195,12 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool isPlaying { get; private set; }
+        private bool playing;
+        /// <summary>A disabled source is silent.</summary>
+        public bool isPlaying => playing && enabled;
         public AudioClip lastOneShot { get; private set; }
-        public void Play() { isPlaying = enabled; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { playing = true; }
+        public void Stop() { playing = false; }
         public void PlayOneShot(AudioClip c) { if (enabled) lastOneShot = c; }
     }
 
