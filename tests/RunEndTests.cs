@@ -164,7 +164,13 @@ public class RunEndTests
         game.Run("click GameView/Canvas/GameView/Pause", "click GameView/Canvas/PausePanel/Restart");
         Assert.True(game.Printed("ad: fullscreen"));
         Assert.Equal(GameStateEnum.PLAY, game.Ctr.gameState);
-        game.Run("wait 2", "click GameView/Canvas/GameView/Pause", "click GameView/Canvas/PausePanel/BackToMain");
+        game.Run("wait 2");
+        game.Die();
+        game.Run("click GameView/Canvas/GameView/Pause");
+        Assert.Equal(GameStateEnum.OVER, game.Ctr.gameState);
+        Assert.Equal(1, Time.timeScale);
+
+        game.Run("click GameView/Canvas/OverView/OverPanel/Restart", "wait 2", "click GameView/Canvas/GameView/Pause", "click GameView/Canvas/PausePanel/BackToMain");
         Assert.Equal(GameStateEnum.MENU, game.Ctr.gameState);
         Assert.Equal(1, Time.timeScale);
     }

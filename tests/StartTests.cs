@@ -116,8 +116,11 @@ public class StartTests
         game.Run("click GameView/Canvas/MenuView/Setting", "toggle GameView/Canvas/MenuView/SettingPanel/IMG/Music off");
         Assert.False(AudioManager.Instance.musicOn);
         Assert.False(AudioManager.Instance.mainAudio.enabled);
+        Assert.False(AudioManager.Instance.mainAudio.isPlaying);
         game.Run("toggle GameView/Canvas/MenuView/SettingPanel/IMG/Effect off");
         Assert.False(AudioManager.Instance.effectOn);
+        AudioManager.Instance.OneShotSound(AudioManager.Instance.getItem);
+        Assert.Null(AudioManager.Instance.shortAudio.lastOneShot);
         for (int i = 0; i < 51; i++) game.Run("click GameView/Canvas/MenuView/SettingPanel/CreditBG/IMG");
         Assert.True(PlayerPrefs.HasKey("CyberCatCheat"));
 
