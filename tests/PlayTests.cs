@@ -174,9 +174,12 @@ public class PlayTests
         game.DragDown();
         game.Run("wait 1.5");
         game.ClearEnemies();
-        game.Run("wait 3");
+        for (int f = 0; f < 300 && !game.Ctr.bottomKill.needMoveUp; f++) game.Host.Frames(1);
         Assert.True(game.Ctr.bottomKill.needMoveUp);
         Assert.Equal(GameStateEnum.PLAY, game.Ctr.gameState);
+        float start = game.Ctr.bottomKill.transform.position.y;
+        game.Run("wait 0.5");
+        Assert.True(game.Ctr.bottomKill.transform.position.y > start);
         game.Run("wait 6");
         Assert.Equal(GameStateEnum.OVER, game.Ctr.gameState);
     }

@@ -33,6 +33,14 @@ public class RunEndTests
         game.Run("wait 1");
         Assert.Equal(1, game.Cat.currentLineID);
         Assert.Equal(game.Rope(1).transform.position.y + 0.5f, game.Cat.transform.position.y, 1);
+
+        game.Ctr.data.playerReviveCard = 1;
+        game.Ctr.bottomKill.needMoveUp = true;
+        game.Run("wait 6");
+        Assert.Equal(0, game.Ctr.data.playerReviveCard);
+        game.Run("wait 2");
+        Assert.Equal(GameStateEnum.PLAY, game.Ctr.gameState);
+        Assert.NotEqual(PlayerState.dead, game.Cat.state);
     }
 
     [Fact]
