@@ -161,44 +161,34 @@ namespace UnityEngine
             Transform t = body.transform;
             if (col.isTrigger) { t.position += (Vector3)step; return; }
             // y first, then x, each clipped by the solid colliders it would cross.
-            float dy = step.y;
+            t.position += new Vector3(0, Clip(col, colliders, step.y, true, ref body.velocity.y), 0);
+            t.position += new Vector3(Clip(col, colliders, step.x, false, ref body.velocity.x), 0, 0);
+        }
+
+        /// <summary>Shortens a move along one axis so it stops at the first static solid collider in its way.</summary>
+        private static float Clip(Collider2D col, List<Collider2D> colliders, float d, bool vertical, ref float velocity)
+        {
             Vector2 c = col.Center, h = col.Half;
             foreach (Collider2D o in colliders)
             {
                 if (o == col || o.isTrigger || !Interacts(col, o) || o.attachedRigidbody != null) continue;
                 Vector2 oc = o.Center, oh = o.Half;
-                if (Math.Abs(c.x - oc.x) >= h.x + oh.x) continue;
-                if (dy < 0 && c.y - h.y >= oc.y + oh.y - Skin && c.y - h.y + dy < oc.y + oh.y)
+                bool apart = vertical ? Math.Abs(c.x - oc.x) >= h.x + oh.x : Math.Abs(c.y - oc.y) >= h.y + oh.y || oh.y == 0;
+                if (apart) continue;
+                float low = vertical ? c.y - h.y : c.x - h.x, high = vertical ? c.y + h.y : c.x + h.x;
+                float otherLow = vertical ? oc.y - oh.y : oc.x - oh.x, otherHigh = vertical ? oc.y + oh.y : oc.x + oh.x;
+                if (d < 0 && low >= otherHigh - Skin && low + d < otherHigh)
                 {
-                    dy = Math.Min(0, oc.y + oh.y - (c.y - h.y));
-                    body.velocity.y = 0;
+                    d = Math.Min(0, otherHigh - low);
+                    velocity = 0;
                 }
-                else if (dy > 0 && c.y + h.y <= oc.y - oh.y + Skin && c.y + h.y + dy > oc.y - oh.y)
+                else if (d > 0 && high <= otherLow + Skin && high + d > otherLow)
                 {
-                    dy = Math.Max(0, oc.y - oh.y - (c.y + h.y));
-                    body.velocity.y = 0;
-                }
-            }
-            t.position += new Vector3(0, dy, 0);
-            c = col.Center;
-            float dx = step.x;
-            foreach (Collider2D o in colliders)
-            {
-                if (o == col || o.isTrigger || !Interacts(col, o) || o.attachedRigidbody != null) continue;
-                Vector2 oc = o.Center, oh = o.Half;
-                if (Math.Abs(c.y - oc.y) >= h.y + oh.y || oh.y == 0) continue;
-                if (dx < 0 && c.x - h.x >= oc.x + oh.x - Skin && c.x - h.x + dx < oc.x + oh.x)
-                {
-                    dx = Math.Min(0, oc.x + oh.x - (c.x - h.x));
-                    body.velocity.x = 0;
-                }
-                else if (dx > 0 && c.x + h.x <= oc.x - oh.x + Skin && c.x + h.x + dx > oc.x - oh.x)
-                {
-                    dx = Math.Max(0, oc.x - oh.x - (c.x + h.x));
-                    body.velocity.x = 0;
+                    d = Math.Max(0, otherLow - high);
+                    velocity = 0;
                 }
             }
-            t.position += new Vector3(dx, 0, 0);
+            return d;
         }
     }
 }
