@@ -150,7 +150,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void ARevivedCardIsCarriedOnlyOnce()
+    public void AReviveCardIsCarriedOnlyOneAtATime()
     {
         using var game = new TestGame().Play();
         game.ClearEnemies();

@@ -9,7 +9,7 @@ public class RunEndTests
     private const string Over = "GameView/Canvas/OverView/OverPanel/";
 
     [Fact]
-    public void DeathFallsThroughToGameOverUnlessARevivedCardIsHeld()
+    public void DeathFallsThroughToGameOverUnlessAReviveCardIsHeld()
     {
         using var game = new TestGame().Play();
         game.ClearEnemies();
