@@ -9,8 +9,6 @@ public class FSMSystem
     private List<FSMState> states = new List<FSMState>();
     private FSMState currentState;
 
-    public FSMState CurrentState => currentState;
-
     public void AddState(FSMState state, GameControll ctr)
     {
         state.mCTR = ctr;
