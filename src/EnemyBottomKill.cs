@@ -1,23 +1,30 @@
 using UnityEngine;
 
 /// <summary>
-/// The hazard below the cat. It keeps to the bottom of the camera's view, rising with it and never
-/// falling back below the lowest the view has been; while needMoveUp is set it rises steadily above
-/// that by itself, and a revive (which clears needMoveUp) puts it back at the view's bottom.
+/// The hazard below the cat. It waits one grid step below the rope the cat stands on; while
+/// needMoveUp is set it rises steadily from there by itself, so a cat that stays is caught and one
+/// that keeps climbing outruns it. A revive (which clears needMoveUp) puts it back below the rope.
 /// </summary>
 public class EnemyBottomKill : MonoBehaviour
 {
     public bool needMoveUp;
     public float riseSpeed = 2f;
-    private float viewBottom = float.MinValue;
-    private float risen;
+    private PlayerCtr player;
+
+    private void Start()
+    {
+        player = GameObject.FindWithTag("Player").GetComponent<PlayerCtr>();
+    }
 
     private void Update()
     {
-        viewBottom = Mathf.Max(viewBottom, Camera.main.ViewportToWorldPoint(Vector3.zero).y);
-        risen = needMoveUp ? risen + riseSpeed * Time.deltaTime : 0f;
+        if (player.currentLine == null)
+        {
+            return;
+        }
+        float below = player.currentLine.transform.position.y - player.ctr.lineGridDelta;
         Vector3 pos = transform.position;
-        pos.y = viewBottom + risen;
+        pos.y = needMoveUp ? Mathf.Max(pos.y + riseSpeed * Time.deltaTime, below) : below;
         transform.position = pos;
     }
 }

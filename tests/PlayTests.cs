@@ -27,34 +27,44 @@ public class PlayTests
         Assert.Equal(2, game.Ctr.data.currentScore);
         Assert.InRange(rope.anotherLine.leftEndV3.y, rope.transform.position.y - 0.1f, rope.transform.position.y + 0.1f);
 
-        game.Run("drag 540 500 540 1000", "wait 1");
-        Assert.Equal(2, game.Cat.currentLineID);
-
         game.ClearEnemies();
         game.DragDown(600, 2.5f);
         game.Run("wait 2");
         Assert.Equal(4, game.Cat.currentLineID);
         Assert.Equal(4, game.Ctr.data.currentScore);
+
+        game.Run("drag 540 500 540 1000", "wait 1");
+        Assert.Equal(4, game.Cat.currentLineID);
     }
 
     [Fact]
-    public void RopesKeepComingAheadWithPickupsAndGoFarBelowAsTheCameraFollows()
+    public void AClimbingCatOutrunsTheBottomHazardPastRopeTenAsRopesAndPickupsComeAheadAndGoFarBelow()
     {
-        using var game = new TestGame().Play();
-        game.Ctr.reviveCard1Floor = game.Ctr.lineGroupCtr.lastLineID + 1;
-        for (int i = 0; i < 5; i++)
-        {
-            game.ClearEnemies();
-            game.DragDown();
-            game.Run("wait 1.5");
-        }
-        Assert.Equal(6, game.Cat.currentLineID);
-        Assert.True(game.Ctr.lineGroupCtr.lastLineID >= 14);
+        using var game = new TestGame().Play(seed: 5);
+        while (game.Cat.currentLineID <= 10 && game.Ctr.gameState == GameStateEnum.PLAY) game.Climb();
+        Assert.Equal(GameStateEnum.PLAY, game.Ctr.gameState);
+        Assert.Equal(11, game.Cat.currentLineID);
+        Assert.True(game.Ctr.bottomKill.needMoveUp);
+        Assert.True(game.Ctr.lineGroupCtr.lastLineID >= 19);
         Assert.True(game.Ctr.lineGroupCtr.lineDic[1] == null);
-        Assert.True(game.Ctr.lineGroupCtr.lineDic[6] != null);
         Assert.Contains(game.Ctr.catCanList, c => c != null && (c.name.Contains("CatCan") || c.name.Contains("GoldCoin")));
-        Assert.True(game.View.reviveCard.gameObject.activeSelf);
         Assert.InRange(Camera.main.transform.position.y, game.Cat.transform.position.y + 2, game.Cat.transform.position.y + 6);
+    }
+
+    [Fact]
+    public void AJumpThatFallsBackOntoTheRopeItLeftGoesOn()
+    {
+        using var game = new TestGame().Play(seed: 5);
+        while (game.Rope(game.Cat.currentLineID + 1).anotherLine != null && game.Ctr.gameState == GameStateEnum.PLAY) game.Climb();
+        int rope = game.Cat.currentLineID;
+        // Aimed away from the half rope above, the cat cannot catch it and comes back down.
+        game.Climb(-System.Math.Sign(game.Rope(rope + 1).transform.position.x) * 2);
+        game.Run("wait 1");
+        Assert.Equal(GameStateEnum.PLAY, game.Ctr.gameState);
+        Assert.Equal(rope, game.Cat.currentLineID);
+        Assert.Equal(PlayerState.idle, game.Cat.state);
+        // It comes to rest under friction where it landed, not at the wall.
+        Assert.InRange(System.Math.Abs(game.Cat.transform.position.x), 1, 4);
     }
 
     [Fact]
@@ -64,7 +74,6 @@ public class PlayTests
         Assert.NotEmpty(game.Ctr.enemyList);
         Assert.All(game.Ctr.enemyList, e => Assert.True(e.currentLine.id > 4));
         game.ClearEnemies();
-        game.HoldHazard();
 
         EnemyCtr patrol = game.Spawn(1, game.Rope(3), 0);
         EnemyCtr standing = game.Spawn(0, game.Rope(2), 3);
@@ -77,6 +86,18 @@ public class PlayTests
         Assert.NotEqual(0, flyer.transform.position.x);
         Assert.Equal(game.Rope(4).transform.position.y + 2 + 2.5f, flyer.transform.position.y, 1);
         int patrolWay = patrol.leftOrRight;
+
+        game.DragDown();
+        game.Run("wait 1.5");
+        Assert.Equal(EnemyState.fol, standing.state);
+        Assert.True(standing.transform.position.x < 3);
+        Object.Destroy(standing.gameObject);
+
+        EnemyCtr follower = game.Spawn(6, game.Rope(1), -1);
+        game.Run("wait 2");
+        Assert.Equal(game.Cat.currentLine.transform.position.y, follower.transform.position.y, 0);
+
+        // The rusher and the patrol go on by themselves, whatever becomes of the cat.
         for (int f = 0; f < 300 && rusher.state == EnemyState.idle; f++) game.Host.Frames(1);
         for (int f = 0; f < 300 && rusher.state == EnemyState.fol; f++) game.Host.Frames(1);
         Assert.Equal(EnemyState.idle, rusher.state);
@@ -86,16 +107,6 @@ public class PlayTests
         Assert.Equal(EnemyState.fol, rusher.state);
         game.Run("wait 5");
         Assert.NotEqual(patrolWay, patrol.leftOrRight);
-
-        game.DragDown();
-        game.Run("wait 1.5");
-        Assert.Equal(EnemyState.fol, standing.state);
-        Assert.True(standing.transform.position.x < 3);
-
-        game.ClearEnemies();
-        EnemyCtr follower = game.Spawn(6, game.Rope(game.Cat.currentLineID - 1), -3);
-        game.Run("wait 4");
-        Assert.Equal(game.Cat.currentLine.transform.position.y, follower.transform.position.y, 0);
     }
 
     [Fact]
@@ -189,7 +200,6 @@ public class PlayTests
     {
         using var game = new TestGame().Play();
         game.ClearEnemies();
-        game.HoldHazard();
         game.Cat.transform.position += new Vector3(game.Ctr.wallRightX / 2, 0, 0);
         game.Run("wait 0.5");
         game.Ctr.WhenToLiveTopEnemy();

@@ -35,8 +35,8 @@ public class RunEndTests
         Assert.Equal(game.Rope(1).transform.position.y + 0.5f, game.Cat.transform.position.y, 1);
 
         game.Ctr.data.playerReviveCard = 1;
-        game.Ctr.bottomKill.needMoveUp = true;
-        game.Run("wait 6");
+        game.DragDown();
+        game.Run("wait 9");
         Assert.Equal(0, game.Ctr.data.playerReviveCard);
         game.Run("wait 2");
         Assert.Equal(GameStateEnum.PLAY, game.Ctr.gameState);
@@ -156,7 +156,6 @@ public class RunEndTests
     {
         using var game = new TestGame().Play();
         game.ClearEnemies();
-        game.HoldHazard();
         game.Run("click GameView/Canvas/GameView/Pause");
         Assert.Equal(GameStateEnum.ad, game.Ctr.gameState);
         Assert.Equal(0, Time.timeScale);
@@ -188,7 +187,6 @@ public class RunEndTests
     {
         using var game = new TestGame().Play();
         game.ClearEnemies();
-        game.HoldHazard();
         game.Cat.deadScore = 0;
         game.Run("background");
         Assert.Equal(GameStateEnum.ad, game.Ctr.gameState);

@@ -68,17 +68,13 @@ public sealed class TestGame : IDisposable
     public PlayerCtr Cat => Ctr.player;
     public Line Rope(int id) => Ctr.lineGroupCtr.lineDic[id];
 
-    /// <summary>Takes every enemy off the ropes (and the risen bottom hazard back down), so a test sees only its own.</summary>
+    /// <summary>Takes every enemy off the ropes, so a test sees only its own.</summary>
     public void ClearEnemies()
     {
         foreach (EnemyCtr e in Ctr.enemyList) if (e != null) UnityEngine.Object.Destroy(e.gameObject);
         Ctr.enemyList.Clear();
-        Ctr.bottomKill.needMoveUp = false;
         Run("wait 0.05");
     }
-
-    /// <summary>Keeps the bottom hazard from rising, as right after a revive (PlayerCtr.deadScore).</summary>
-    public void HoldHazard() => Cat.deadScore = int.MaxValue;
 
     /// <summary>Places enemy prefab number pool at x on the rope, as GameControll.CauculateAiSpawn would.</summary>
     public EnemyCtr Spawn(int pool, Line rope, float x)
@@ -99,6 +95,24 @@ public sealed class TestGame : IDisposable
 
     /// <summary>A straight drag down of the given length in pixels, held for the given time.</summary>
     public void DragDown(int pixels = 500, float seconds = 0.5f) => Run($"drag 540 1000 540 {1000 - pixels} {seconds}");
+
+    /// <summary>
+    /// A player's climb: a drag at full power aimed at the given x or else, of the spots over the
+    /// next rope (on its side, for a half rope), at the nearest one 3 units clear of the enemies on
+    /// this rope and the next; then the landing.
+    /// </summary>
+    public void Climb(float? x = null)
+    {
+        int id = Cat.currentLineID;
+        float from = Cat.transform.position.x;
+        Line next = Rope(id + 1);
+        int side = next.anotherLine != null ? 0 : Math.Sign(next.transform.position.x);
+        float Room(float spot) => Ctr.enemyList.Where(e => e != null && e.currentLine != null && e.currentLine.id >= id && e.currentLine.id <= id + 1)
+            .Select(e => Math.Abs(e.transform.position.x - spot)).DefaultIfEmpty(9).Min();
+        float[] spots = Enumerable.Range(-4, 9).Select(i => i * 0.9f).Where(spot => side == 0 || Math.Sign(spot) == side).OrderBy(spot => Math.Abs(spot - from)).ToArray();
+        float target = x ?? spots.FirstOrDefault(spot => Room(spot) >= 3, spots.OrderByDescending(Room).First());
+        Run($"drag 540 1000 {540 + (int)((from - target) * 24)} 500 0.3", "wait 1");
+    }
 
     /// <summary>Ends the test; an exception a script threw on the way (logged, as Unity does) fails it.</summary>
     public void Dispose()

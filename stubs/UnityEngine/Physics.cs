@@ -65,7 +65,7 @@ namespace UnityEngine
     public static class Physics2D
     {
         public static float gravity = -9.81f;
-        private const float Skin = 0.01f;
+        private const float Skin = 0.01f, Friction = 0.4f;
         private static readonly HashSet<int> ignoredLayers = new HashSet<int>();
         private static readonly HashSet<(Collider2D, Collider2D)> ignoredPairs = new HashSet<(Collider2D, Collider2D)>();
         private static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
@@ -161,8 +161,13 @@ namespace UnityEngine
             Transform t = body.transform;
             if (col.isTrigger) { t.position += (Vector3)step; return; }
             // y first, then x, each clipped by the solid colliders it would cross.
+            float fall = body.velocity.y;
             t.position += new Vector3(0, Clip(col, colliders, step.y, true, ref body.velocity.y), 0);
-            t.position += new Vector3(Clip(col, colliders, step.x, false, ref body.velocity.x), 0, 0);
+            // Friction of Unity's default material (0.4): a body stopped from below loses sideways
+            // up to 0.4 of the speed the stop took from it.
+            if (fall < 0 && body.velocity.y == 0)
+                body.velocity.x -= Math.Sign(body.velocity.x) * Math.Min(Math.Abs(body.velocity.x), Friction * -fall);
+            t.position += new Vector3(Clip(col, colliders, body.velocity.x * dt, false, ref body.velocity.x), 0, 0);
         }
 
         /// <summary>Shortens a move along one axis so it stops at the first static solid collider in its way.</summary>
