@@ -175,7 +175,7 @@ public static class Scene
         Add<Image>(canvas, "GetItem/GetItems/ItemTxtIMG");
         Add<Image>(canvas, "GetItem/GetItems/ItemTxtIMG/IMG");
         Add<Text>(canvas, "GetItem/GetItems/ItemTxtIMG/Num");
-        Node(canvas, "GetItem/GetSkin/NewSkin", typeof(Image), typeof(IdlePlayer));
+        Node(canvas, "GetItem/GetSkin/NewSkin", typeof(Image), typeof(IdlePlayer)).GetComponent<IdlePlayer>().needPlay = true;
         Add<Button>(canvas, "GetItem/GetSkin/Btn");
         CloseButton(canvas, "GetItem/Close", getItem);
 
@@ -211,7 +211,7 @@ public static class Scene
         foreach (string b in new[] { "Main", "Restart", "Share", "Rank", "IMG/TakeReWard", "IMG2/AdsGoldx2", "Store" }) Add<Button>(op, b);
         foreach (string t in new[] { "BestScoreIMG/BestScore", "CurrentScore", "IMG/TakeReWard/DeadGiftTxt", "IMG2/Gold/Text", "PlayerHaveGold/Text" }) Add<Text>(op, t);
         Off(Node(op, "CurrentBestScoreIMG"));
-        Off(Node(op, "IMG/PlayerAni", typeof(Image), typeof(IdlePlayer)));
+        Off(Node(op, "IMG/PlayerAni", typeof(Image), typeof(IdlePlayer))).GetComponent<IdlePlayer>().needPlay = true;
         Add<Image>(op, "Store/RedTip");
         view.deadGold = Off(Node(op, "DeadGold", typeof(Animator))).transform;
         for (int i = 0; i < 5; i++) Off(Node(op, "DeadGold/Pile" + i));

@@ -1421,8 +1421,8 @@ public class GameControll : MonoBehaviour
 		view.animalNumTxt.text = data.animalItemNum.ToString();
 		view.getSkinItemBtn.gameObject.SetActive(data.skinItemNum >= 10);
 		view.skinProcessOBJ.gameObject.SetActive(data.skinItemNum < 10);
-		view.getAnimalItemBtn.gameObject.SetActive(data.animalItemNum >= 10);
-		view.animaProcessOBJ.gameObject.SetActive(data.animalItemNum < 10);
+		view.getAnimalItemBtn.gameObject.SetActive(data.animalItemNum >= 10 && !CheckAnimalAllHave());
+		view.animaProcessOBJ.gameObject.SetActive(!view.getAnimalItemBtn.gameObject.activeSelf);
 	}
 
 	public bool CheckAnimalAllHave()
@@ -1637,6 +1637,7 @@ public class GameControll : MonoBehaviour
 		component.isSkinAni = true;
 		component.Start();
 		PlayerPrefs.SetInt("CyberCatHasSkin_" + skinIndex, 0);
+		SkinAnimalItemTxt();
 		view.getItemsBG.gameObject.SetActive(value: false);
 		view.getSkinBG.gameObject.SetActive(value: true);
 		view.getSthItemPanel.gameObject.SetActive(value: true);

@@ -157,6 +157,9 @@ public class MenuFeatureTests
         Assert.False(game.Find("GameView/Canvas/MenuView/SkinBtn").activeSelf);
         IdlePlayer shown = game.View.getSkinIMG.GetComponent<IdlePlayer>();
         Assert.True(shown.isSkinAni);
+        var frames = new System.Collections.Generic.HashSet<string>();
+        for (int f = 0; f < 60; f++) { game.Host.Frames(1); frames.Add(game.View.getSkinIMG.sprite.name); }
+        Assert.True(frames.Count > 1);
         Assert.True(PlayerPrefs.HasKey("CyberCatHasSkin_" + shown.skinID));
         Assert.NotEqual(0, shown.skinID);
         game.Run("click GameView/Canvas/GetItem/GetSkin/Btn");
@@ -166,6 +169,21 @@ public class MenuFeatureTests
         Assert.Equal(0, game.Ctr.data.animalItemNum);
         Assert.Contains(shown.skinID, new[] { 4, 8, 12 });
         Assert.True(PlayerPrefs.HasKey("CyberCatHasSkin_" + shown.skinID));
+    }
+
+    [Fact]
+    public void TheAnimalCardIsNotOfferedOnceEveryAnimalIsOwned()
+    {
+        using var game = StartWith(("CyberCatAnimalNum", 10), ("CyberCatHasSkin_4", 0), ("CyberCatHasSkin_8", 0), ("CyberCatGoldCoin", 200));
+        Assert.True(game.Find("GameView/Canvas/MenuView/AnimalBtn").activeSelf);
+        game.Run("click GameView/Canvas/MenuView/Skin", "wait 0.5");
+        for (int i = 0; i < 3; i++) game.Run("drag 540 800 540 1200 0.3", "wait 0.5");
+        Assert.Equal(12, Centred(game));
+        game.Run("click " + Skin + "Buy", "wait 0.1", "click GameView/Canvas/GetItem/Close", "click " + Skin + "Back");
+        game.Run("click GameView/Canvas/MenuView/AnimalBtn");
+        Assert.True(game.Printed("AnimalBtn is not on screen"));
+        Assert.True(game.Find("GameView/Canvas/MenuView/AnimalProcess").activeSelf);
+        Assert.Equal(10, game.Ctr.data.animalItemNum);
     }
 
     [Fact]
