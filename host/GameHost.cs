@@ -40,7 +40,7 @@ public class GameHost : IDisposable
         Screen.height = height;
         if (seed.HasValue) UnityEngine.Random.InitState(seed.Value);
         Application.version = Device.VersionName;
-        Server = new GameServer(GlobalData.AppSecret, GameServer.LoadSettings(Path.Combine(data, "server.json")));
+        Server = new GameServer(GlobalData.AppSecret, GameServer.LoadSettings(Path.Combine(data, "server.json")), Path.Combine(data, "rank.json"));
         foreach (FieldInfo f in typeof(GlobalData).GetFields(BindingFlags.Public | BindingFlags.Static))
             if (f.GetValue(null) is string url && url.StartsWith("http"))
                 f.SetValue(null, Regex.Replace(url, "^https?://[^/]+", Server.BaseUrl));

@@ -217,7 +217,7 @@ public class RunEndTests
     }
 
     [Fact]
-    public void ANewBestIsUploadedSignedAndTheRankPageListsItButATieUploadsNothing()
+    public void ANewBestIsUploadedSignedAndTheRankPageListsItAfterTheNextStartButATieUploadsNothing()
     {
         using var game = new TestGame().Play();
         game.Ctr.data.currentScore = 4;
@@ -233,6 +233,10 @@ public class RunEndTests
         game.Die();
         Assert.False(game.Printed("{\"status\":1000}"));
         game.Run("click " + Over + "Main", "wait 0.1", "click GameView/Canvas/MenuView/Rank");
+        Assert.True(game.Printed($"1. {openUid} 4 (you)"));
+
+        game.StartToMenu();
+        game.Run("click GameView/Canvas/MenuView/Rank");
         Assert.True(game.Printed($"1. {openUid} 4 (you)"));
     }
 }

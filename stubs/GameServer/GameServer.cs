@@ -1,5 +1,5 @@
 // Stand-in for the game's web server, on 127.0.0.1 at a free port: guest login, rank upload and
-// rank page, and the version check. Every API request's app_sign is checked as the game makes it
+// rank page (the board kept in a file), and the version check. Every API request's app_sign is checked as the game makes it
 // (MD5 of each key and value in sorted key order, then the secret); a bad one answers status 1001.
 using System;
 using System.Collections.Generic;
@@ -29,13 +29,17 @@ public class GameServer : IDisposable
     private readonly HttpListener listener = new HttpListener();
     private readonly string secret;
     private readonly Dictionary<string, int> bestScores = new Dictionary<string, int>();
+    private readonly string boardFile;
     public Settings settings;
     public string BaseUrl { get; }
 
-    public GameServer(string appSecret, Settings settings)
+    /// <summary>The board of best scores is read from boardFile, and written back at each new best.</summary>
+    public GameServer(string appSecret, Settings settings, string boardFile)
     {
         secret = appSecret;
         this.settings = settings ?? new Settings();
+        this.boardFile = boardFile;
+        if (File.Exists(boardFile)) bestScores = JsonSerializer.Deserialize<Dictionary<string, int>>(File.ReadAllText(boardFile));
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
         int port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -124,7 +128,11 @@ public class GameServer : IDisposable
                     JsonElement rank = JsonDocument.Parse(reader.ReadToEnd()).RootElement;
                     int score = rank.GetProperty("score").GetInt32();
                     lock (bestScores)
-                        if (!bestScores.TryGetValue(openUid, out int best) || score > best) bestScores[openUid] = score;
+                        if (!bestScores.TryGetValue(openUid, out int best) || score > best)
+                        {
+                            bestScores[openUid] = score;
+                            File.WriteAllText(boardFile, Json(bestScores));
+                        }
                 }
                 return Json(new { status = 1000 });
             case "/game/api/version/check" when request.HttpMethod == "GET":
