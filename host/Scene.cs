@@ -181,7 +181,6 @@ public static class Scene
 
         // In-game view, with the cheat panel.
         Transform game = Off(Node(canvas, "GameView")).transform;
-        view.gameView = game;
         Add<Text>(game, "Gold/Text");
         Add<Button>(game, "Pause");
         Off(Node(game, "Warning"));
@@ -200,7 +199,6 @@ public static class Scene
 
         // Game-over view: the ad offer, the gift tip and the over panel.
         Transform over = Off(Node(canvas, "OverView")).transform;
-        view.overView = over;
         Off(Node(over, "BG/AdPanel"));
         Add<Button>(over, "BG/AdPanel/WatchAds");
         Add<Button>(over, "BG/AdPanel/GiveUp");

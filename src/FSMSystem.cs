@@ -32,10 +32,6 @@ public class FSMSystem
             return;
         }
         FSMState next = states.Find(s => s.stateID == id);
-        if (next == null)
-        {
-            return;
-        }
         currentState.DoBeforeLeaving();
         currentState = next;
         next.DoBeforeEntering();

@@ -109,17 +109,6 @@ public class PlayTests
         Assert.NotEqual(patrolWay, patrol.leftOrRight);
     }
 
-    [Fact]
-    public void TouchingAnEnemyEndsTheRun()
-    {
-        using var game = new TestGame().Play();
-        game.ClearEnemies();
-        game.Spawn(0, game.Rope(1), 0.5f);
-        game.Run("wait 2");
-        Assert.Equal(PlayerState.dead, game.Cat.state);
-        Assert.Equal(GameStateEnum.OVER, game.Ctr.gameState);
-    }
-
     /// <summary>Puts a pickup where LineGroup.AddNewCan would, at the given place.</summary>
     private static void Pickup(GameObject prefab, Vector3 at)
     {

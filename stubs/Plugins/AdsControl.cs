@@ -1,23 +1,20 @@
-// Stand-in for the ad network's SDK wrapper that Unity compiles into the game: Load* mark a kind
-// loaded, Show* print "ad: <kind>", a rewarded ad is watched to the end unless a test says
+// Stand-in for the ad network's SDK wrapper that Unity compiles into the game: Load* have nothing
+// to fetch, Show* print "ad: <kind>", a rewarded ad is watched to the end unless a test says
 // otherwise, and DisposeBannersAD hides the banner.
-using System.Collections.Generic;
 using UnityEngine;
 
 public class AdsControl : SingletonBaseMono<AdsControl>
 {
-    private readonly HashSet<string> loaded = new HashSet<string>();
     public bool bannerShown { get; private set; }
     /// <summary>Whether the next rewarded ads are watched to the end; only a test sets it.</summary>
     public bool rewardWatchedToEnd { get; private set; } = true;
 
     public void SetRewardWatchedToEnd(bool watched) => rewardWatchedToEnd = watched;
-    public bool IsLoaded(string kind) => loaded.Contains(kind);
 
-    public void LoadExpressBannerAd() => loaded.Add("banner");
-    public void LoadExpressInterstitialAd() => loaded.Add("interstitial");
-    public void LoadFullScreenVideoAd() => loaded.Add("fullscreen");
-    public void LoadRewardAd() => loaded.Add("reward");
+    public void LoadExpressBannerAd() { }
+    public void LoadExpressInterstitialAd() { }
+    public void LoadFullScreenVideoAd() { }
+    public void LoadRewardAd() { }
 
     public void ShowExpressBannerAd()
     {

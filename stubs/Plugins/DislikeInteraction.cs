@@ -10,12 +10,9 @@ namespace ByteDance.Union
 
     public sealed class DislikeInteractionCallback : AndroidJavaProxy
     {
-        private readonly IDislikeInteractionListener listener;
-
         public DislikeInteractionCallback(IDislikeInteractionListener listener)
             : base("com.bytedance.sdk.openadsdk.TTAdDislike$DislikeInteractionCallback")
         {
-            this.listener = listener;
         }
     }
 }

@@ -92,7 +92,6 @@ namespace UnityEngine
     /// <summary>A C# object handed to Java as an implementation of a Java interface.</summary>
     public class AndroidJavaProxy
     {
-        public readonly string javaInterface;
-        public AndroidJavaProxy(string javaInterface) { this.javaInterface = javaInterface; }
+        public AndroidJavaProxy(string javaInterface) { }
     }
 }

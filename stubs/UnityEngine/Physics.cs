@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum RigidbodyConstraints2D { FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4 }
+    public enum RigidbodyConstraints2D { FreezePositionY = 2, FreezeRotation = 4 }
 
     public class Rigidbody2D : Component
     {
@@ -155,7 +155,6 @@ namespace UnityEngine
         {
             if (!body.simulated) return;
             body.velocity.y += gravity * body.gravityScale * dt;
-            if ((body.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) body.velocity.x = 0;
             if ((body.constraints & RigidbodyConstraints2D.FreezePositionY) != 0) body.velocity.y = 0;
             Vector2 step = body.velocity * dt;
             Transform t = body.transform;

@@ -206,8 +206,7 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        public string currentState { get; private set; }
-        public void Play(string stateName, int layer, float normalizedTime) { currentState = stateName; }
+        public void Play(string stateName, int layer, float normalizedTime) { }
     }
 
     public class AnimationState
@@ -217,8 +216,7 @@ namespace UnityEngine
     public class Animation : Behaviour, IEnumerable
     {
         private readonly List<AnimationState> states = new List<AnimationState>();
-        public bool isPlaying { get; private set; }
-        public bool Play() { isPlaying = true; return true; }
+        public bool Play() => true;
         public IEnumerator GetEnumerator() => states.GetEnumerator();
     }
 
