@@ -1,6 +1,7 @@
 // Stand-in for the game's web server, on 127.0.0.1 at a free port: guest login, rank upload and
-// rank page (the board kept in a file), and the version check. Every API request's app_sign is checked as the game makes it
-// (MD5 of each key and value in sorted key order, then the secret); a bad one answers status 1001.
+// rank page (the board kept in a file), and the version check. Every API request's app_sign is
+// checked as the game makes it (MD5 of each key and value in sorted key order, then the secret); a
+// bad one answers status 1001.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,6 +1,6 @@
 // Stand-in for Unity's 2D physics (Box2D): plain axis-aligned bodies with gravity, stopping on
-// solid colliders without tunnelling, the layer-ignore matrix and ignored pairs, and the collision
-// and trigger messages sent to both sides. No rotation.
+// solid colliders without tunnelling and slowed there by the default friction, the layer-ignore
+// matrix and ignored pairs, and the collision and trigger messages sent to both sides. No rotation.
 using System;
 using System.Collections.Generic;
 
