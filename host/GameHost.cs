@@ -23,7 +23,7 @@ public class GameHost : IDisposable
   drag X1 Y1 X2 Y2 [SECONDS]    press, move, hold and release, in screen pixels (y up)
   key escape                    press the back key
   background | foreground       the app leaves or regains the screen
-  show                          the screen as text
+  show                          the screen as text: the world in view (ropes, enemies, pickups, hazard), the UI
   prefs                         the saved PlayerPrefs
   help | quit";
 
@@ -183,6 +183,7 @@ public class GameHost : IDisposable
             Vector3 cat = ctr.player.transform.position;
             sb.AppendLine($"state {ctr.gameState}  score {d.currentScore}  best {d.bestScore}  coins {d.PlayerHaveGoldCoin}  run coins {d.GoldCoin}  cans {d.catCanNum}  revive cards {d.playerReviveCard}");
             sb.AppendLine($"cat at ({cat.x:F2}, {cat.y:F2}) on rope {ctr.player.currentLineID}, {ctr.player.state}");
+            ShowWorld(sb, ctr);
         }
         foreach (GameObject root in Engine.Roots)
         {
@@ -193,6 +194,29 @@ public class GameHost : IDisposable
                 if (b.gameObject.activeInHierarchy && b.enabled) sb.AppendLine($"button {PathOf(b.transform)}{(b.interactable ? "" : " (not interactable)")}");
         }
         return sb.ToString().TrimEnd();
+    }
+
+    /// <summary>What the camera sees of the world: ropes, enemies, pickups and the bottom hazard.</summary>
+    private static void ShowWorld(StringBuilder sb, GameControll ctr)
+    {
+        Camera cam = Camera.main;
+        Vector3 lo = cam.ViewportToWorldPoint(Vector3.zero), hi = cam.ViewportToWorldPoint(Vector3.one);
+        bool InView(Vector3 p) => p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y;
+        var objects = Engine.Roots.Where(r => r.activeInHierarchy).SelectMany(r => r.GetComponentsInChildren<Transform>()).Where(t => t.gameObject.activeInHierarchy).ToList();
+        foreach (Line line in objects.Select(t => t.GetComponent<Line>()).Where(l => l != null))
+        {
+            Vector3 p = line.transform.position;
+            Vector2[] ends = line.GetComponent<EdgeCollider2D>().points;
+            float a = p.x + ends[0].x * line.transform.lossyScale.x, b = p.x + ends[ends.Length - 1].x * line.transform.lossyScale.x;
+            if (p.y >= lo.y && p.y <= hi.y && Math.Max(a, b) >= lo.x && Math.Min(a, b) <= hi.x)
+                sb.AppendLine($"rope {line.id} x {Math.Min(a, b):F2}..{Math.Max(a, b):F2} y {p.y:F2}");
+        }
+        foreach (EnemyCtr enemy in objects.Select(t => t.GetComponent<EnemyCtr>()).Where(e => e != null && InView(e.transform.position)))
+            sb.AppendLine($"enemy {enemy.enemyType} at ({enemy.transform.position.x:F2}, {enemy.transform.position.y:F2})");
+        foreach (Transform t in objects.Where(t => (t.name.Contains("CatCan") || t.name.Contains("GoldCoin") || t.name == "ReviveCard") && t.GetComponent<Collider2D>() != null && InView(t.position)))
+            sb.AppendLine($"pickup {t.name.Replace("(Clone)", "")} at ({t.position.x:F2}, {t.position.y:F2})");
+        Vector3 hazard = ctr.bottomKill.transform.position;
+        if (hazard.y >= lo.y && hazard.y <= hi.y) sb.AppendLine($"hazard y {hazard.y:F2}");
     }
 
     public void Dispose() => Server.Dispose();

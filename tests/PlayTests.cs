@@ -35,6 +35,7 @@ public class PlayTests
 
         game.Run("drag 540 500 540 1000", "wait 1");
         Assert.Equal(4, game.Cat.currentLineID);
+        Assert.Matches(@"\nrope 5 x -?\d+\.\d\d\.\.-?\d+\.\d\d y 21\.00\r?\n", GameHost.Show());
     }
 
     [Fact]
