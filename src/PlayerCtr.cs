@@ -422,7 +422,7 @@ public class PlayerCtr : MonoBehaviour
                 }
             }
             // Runs on every release or off-screen frame, even without aiming, to hide the arrow
-            // and reset the drag.
+            // and reset the drag, its angle included, so the next press must aim again.
             ReleaseForce();
         }
     }
@@ -436,6 +436,7 @@ public class PlayerCtr : MonoBehaviour
         downPos = Vector2.zero;
         arrowSprite.gameObject.SetActive(false);
         isCtrForce = false;
+        angel = 0;
     }
 
     private bool isMouseInScreen()

@@ -33,7 +33,10 @@ public class PlayTests
         Assert.Equal(4, game.Cat.currentLineID);
         Assert.Equal(4, game.Ctr.data.currentScore);
 
-        game.Run("drag 540 500 540 1000", "wait 1");
+        // An upward drag after a real jump aims at nothing: no jump starts.
+        game.Run("drag 540 500 540 1000");
+        Assert.Equal(PlayerState.idle, game.Cat.state);
+        game.Run("wait 1");
         Assert.Equal(4, game.Cat.currentLineID);
         Assert.Matches(@"\nrope 5 x -?\d+\.\d\d\.\.-?\d+\.\d\d y 21\.00\r?\n", GameHost.Show());
     }
