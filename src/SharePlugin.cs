@@ -63,6 +63,14 @@ public class SharePlugin : SingletonBaseMono<SharePlugin> {
         // becomes the shared stream.
         string path = avjc_MediaStore_Images_Media.CallStatic<string>("insertImage", currentActivity.Call<AndroidJavaObject>("getContentResolver"), bmpObj, tex.name, "");
 
+        // A picture the gallery refused (no storage permission) gives null: nothing is shared,
+        // and the next press can try again.
+        if (path == null)
+        {
+            Destroy(tex);
+            isProcessing = false;
+            yield break;
+        }
 
         AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
         AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", path);

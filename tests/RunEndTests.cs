@@ -214,6 +214,17 @@ public class RunEndTests
 
         game.Run("foreground", "click " + Over + "Share", "wait 1");
         Assert.Equal(2, Directory.GetFiles(Path.Combine(game.Data, "gallery")).Length);
+
+        // A gallery that can't store the picture shares nothing, and a later press shares again.
+        string gallery = Path.Combine(game.Data, "gallery");
+        Directory.Delete(gallery, true);
+        File.WriteAllText(gallery, "");
+        game.Run("wait 1", "click " + Over + "Share", "wait 1");
+        Assert.True(game.Printed("device: failed to insert image"));
+        File.Delete(gallery);
+        game.Output.Clear();
+        game.Run("click " + Over + "Share", "wait 1");
+        Assert.True(game.Printed("device: start activity"));
     }
 
     [Fact]

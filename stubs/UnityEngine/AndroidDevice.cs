@@ -110,16 +110,27 @@ namespace UnityEngine.AndroidDevice
 
     public class MediaStoreImagesMedia
     {
-        /// <summary>Saves the picture in the gallery folder of the data folder and returns its content URI.</summary>
+        /// <summary>
+        /// Saves the picture in the gallery folder of the data folder and returns its content URI;
+        /// as on the device, a picture that can't be stored gives null.
+        /// </summary>
         public static string insertImage(ContentResolver resolver, Bitmap bitmap, string title, string description)
         {
             string gallery = Path.Combine(Device.DataFolder, "gallery");
-            Directory.CreateDirectory(gallery);
-            int n = Directory.GetFiles(gallery).Length + 1;
-            string file = Path.Combine(gallery, $"image{n}.png");
-            File.WriteAllBytes(file, bitmap.data);
-            Device.Print("saved picture " + file);
-            return "content://media/external/images/media/" + n;
+            try
+            {
+                Directory.CreateDirectory(gallery);
+                int n = Directory.GetFiles(gallery).Length + 1;
+                string file = Path.Combine(gallery, $"image{n}.png");
+                File.WriteAllBytes(file, bitmap.data);
+                Device.Print("saved picture " + file);
+                return "content://media/external/images/media/" + n;
+            }
+            catch (IOException e)
+            {
+                Device.Print("failed to insert image: " + e.Message);
+                return null;
+            }
         }
     }
 
@@ -127,7 +138,7 @@ namespace UnityEngine.AndroidDevice
     {
         private readonly string text;
         internal Uri(string text) { this.text = text; }
-        public static Uri parse(string uriString) => new Uri(uriString);
+        public static Uri parse(string uriString) => new Uri(uriString ?? throw new AndroidJavaException("java.lang.NullPointerException: uriString"));
         public override string ToString() => text;
     }
 
