@@ -13,7 +13,10 @@ public class SystemToolPlugin : SingletonBase<SystemToolPlugin>
 	public override void Init()
 	{
 		// 获取SystemTool类实例
-		m_systemTool = new AndroidJavaClass("cn.valdavia.unityplugin.SystemTool");
+		// A Java class missing from the build throws rather than giving null; it is left null so
+		// the fallbacks below apply.
+		try { m_systemTool = new AndroidJavaClass("cn.valdavia.unityplugin.SystemTool"); }
+		catch (AndroidJavaException) { m_systemTool = null; }
 		if (m_systemTool == null)
 		{
 			Debug.Log("can't create instance of cn.valdavia.unityplugin.SystemTool");
@@ -23,7 +26,8 @@ public class SystemToolPlugin : SingletonBase<SystemToolPlugin>
 			Debug.Log("SystemTool create success");
 		}
 
-		m_channelUtils = new AndroidJavaClass("cn.valdavia.unityplugin.ChannelUtils");
+		try { m_channelUtils = new AndroidJavaClass("cn.valdavia.unityplugin.ChannelUtils"); }
+		catch (AndroidJavaException) { m_channelUtils = null; }
 		if (m_channelUtils == null)
 		{
 			Debug.Log("can't create instance of cn.valdavia.unityplugin.ChannelUtils");
