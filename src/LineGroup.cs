@@ -46,6 +46,19 @@ public class LineGroup : MonoBehaviour
         this.leftLinePOS.y = this.theLastLineY + ctr.lineGridDelta;
         this.RightLinePOS.y = this.theLastLineY + ctr.lineGridDelta;
 
+        // Crossing floor 16, 51, 100 or 150 clears the per-level live enemy counts, so each
+        // band starts its enemy limits from zero; the new floor, half or full, takes the next id.
+        if (this.lastLineID < 16 && this.lastLineID + 1 >= 16 ||
+            this.lastLineID < 51 && this.lastLineID + 1 >= 51 ||
+            this.lastLineID < 100 && this.lastLineID + 1 >= 100 ||
+            this.lastLineID < 150 && this.lastLineID + 1 >= 150)
+        {
+            for (int i = 0; i < ctr.data.enemyLiveCountPerLv.Count; i++)
+            {
+                ctr.data.enemyLiveCountPerLv[i] = 0;
+            }
+        }
+
         // Half floors are a one-in-three chance, only after floor 5, never two in a row, only
         // while fewer than 7 cans are recorded, and never on a revive card floor.
         if ((UnityEngine.Random.Range(0, 3) == 0) && this.lastLineID > 5 && this.halfLine != 1 && ctr.data.catCanNum < 7 && this.lastLineID + 1 != ctr.reviveCard1Floor && this.lastLineID + 1 != ctr.reviveCard2Floor)
@@ -87,19 +100,6 @@ public class LineGroup : MonoBehaviour
 
             line2.setUpEnds(this.leftLinePOS, this.RightLinePOS, 0, line2.id, false);
 
-
-            // Crossing floor 16, 51, 100 or 150 clears the per-level live enemy counts, so each
-            // band starts its enemy limits from zero.
-            if (this.lastLineID < 16 && line1.id >= 16 ||
-                this.lastLineID < 51 && line1.id >= 51 ||
-                this.lastLineID < 100 && line1.id >= 100 ||
-                this.lastLineID < 150 && line1.id >= 150)
-            {
-                for (int i = 0; i < ctr.data.enemyLiveCountPerLv.Count; i++)
-                {
-                    ctr.data.enemyLiveCountPerLv[i] = 0;
-                }
-            }
 
             lastLineID = line1.id;
             lineDic.Add(line1.id, line1);

@@ -45,6 +45,12 @@ public class PlayTests
     public void AClimbingCatOutrunsTheBottomHazardPastRopeTenAsRopesAndPickupsComeAheadAndGoFarBelow()
     {
         using var game = new TestGame().Play(seed: 5);
+        while (game.Ctr.lineGroupCtr.lastLineID < 16 && game.Ctr.gameState == GameStateEnum.PLAY) game.Climb();
+        // This run builds floor 16 as a half floor, the last of its landing's floors: the band
+        // from 16 on starts its enemy counts from zero.
+        Assert.Equal(16, game.Ctr.lineGroupCtr.lastLineID);
+        Assert.Null(game.Rope(16).anotherLine);
+        Assert.All(game.Ctr.data.enemyLiveCountPerLv, count => Assert.Equal(0, count));
         while (game.Cat.currentLineID <= 10 && game.Ctr.gameState == GameStateEnum.PLAY) game.Climb();
         Assert.Equal(GameStateEnum.PLAY, game.Ctr.gameState);
         Assert.Equal(11, game.Cat.currentLineID);
