@@ -240,6 +240,9 @@ public class SkinScrollViewGroup : MonoBehaviour
             uiSkinItem pLeft = m_listView[(m_UIStart - m_HalfOffset + m_listView.Length) % m_listView.Length].GetComponent<uiSkinItem>();
             uiSkinItem pRight = m_listView[(m_UIStart + m_HalfOffset) % m_listView.Length].GetComponent<uiSkinItem>();
             int totalItems = m_totalItemCnt >= m_listView.Length ? m_totalItemCnt : m_listView.Length;
+            // A jump can pass several cards, so every card gets its content, not only the
+            // neighbours below.
+            com.GetComponent<uiSkinItem>().SetItem((m_SceneStart + i) % totalItems);
             if (null != pLeft)
             {
                 int uiindex = (m_SceneStart + totalItems - m_HalfOffset) % totalItems;
@@ -252,6 +255,10 @@ public class SkinScrollViewGroup : MonoBehaviour
             }
 
         }
+        // Active flags, logic indexes and the active-index message as after a tick, with the
+        // cards already in place, so no slide runs.
+        _OnFillUI();
+        m_MoveTimeLabor = -1;
     }
 
     void _OnItemsMove()
