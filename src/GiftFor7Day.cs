@@ -198,8 +198,9 @@ public class GiftFor7Day : FuncControl
         ctr.SkinAnimalItemTxt();
 
         // Re-runs OnEnterFunc so the buttons reflect the claim just made; this also reopens the
-        // panel.
+        // panel, which the last day's skin message replaces, so it is closed again then.
         OnEnterFunc();
+        panel.gameObject.SetActive(index < 6);
         funcBtn.gameObject.SetActive(!PlayerPrefs.HasKey("CyberCatGift6"));
         tip.enabled = ctr.dateNowInt > data.get7dayGiftDate;
 

@@ -85,6 +85,9 @@ public class MenuState : FSMState
     }
     public override void DoBeforeLeaving()
     {
+        // A quit armed on this visit ends with it, so the next visit asks again.
+        needQuit = false;
+        quitDelta = 0;
         AudioManager.Instance.ChangeMusic(false);
         mCTR.view.MenuPanelChange(false);
     }

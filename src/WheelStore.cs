@@ -122,8 +122,9 @@ public class WheelStore : FuncControl
         if (panel.gameObject.activeInHierarchy)
         {
 
-            // The button stays off during a spin and once the daily cap is reached.
-            if (ctr.data.todayWheelBetInt < giftMaxNum && !rdyRound)
+            // The button stays off from the press through the spin (betDone is cleared on the
+            // press) and once the daily cap is reached.
+            if (ctr.data.todayWheelBetInt < giftMaxNum && !rdyRound && betDone)
             {
                 getGiftBtn.interactable = true;
             }

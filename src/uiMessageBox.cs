@@ -72,6 +72,8 @@ public class uiMessageBox : SingletonBaseMono<uiMessageBox>
 
         m_fTimeTotal = Mathf.RoundToInt(timeLimit);
         m_RawButtonText = btnText;
+        // Each box starts unanswered, so a destroy before its click still answers it.
+        m_bUserClked = false;
         RefreshButtonText();
 
         m_root.SetActive(true);   
