@@ -236,7 +236,8 @@ public class EnemyCtr : MonoBehaviour
             forwardToPlayer = false;
             currentLine = collision.transform.GetComponent<Line>();
             currentLine.enemy = this;
-            if (currentLineCol == null)
+            // Refreshed when the enemy lands on another line, so the checks below act on this one.
+            if (currentLineCol == null || currentLineCol.gameObject != currentLine.gameObject)
             {
                 currentLineCol = currentLine.GetComponent<Collider2D>();
             }

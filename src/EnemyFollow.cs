@@ -80,9 +80,14 @@ public class EnemyFollow : EnemyCtr
 
     protected override void StateUpdate()
     {
-        // A trigger player collider forces every follower back to idle.
+        // A trigger player collider forces every follower back to idle, with the collision and
+        // physics a leap had turned off restored, as a landing does.
         if (player.playerCol.isTrigger) 
+        {
             state = EnemyState.idle;
+            col.isTrigger = false;
+            rig.simulated = true;
+        }
         // Animation frame and timer restart only when the state actually changes.
         if(tempsState!=state)
         {

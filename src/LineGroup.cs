@@ -64,6 +64,8 @@ public class LineGroup : MonoBehaviour
         if ((UnityEngine.Random.Range(0, 3) == 0) && this.lastLineID > 5 && this.halfLine != 1 && ctr.data.catCanNum < 7 && this.lastLineID + 1 != ctr.reviveCard1Floor && this.lastLineID + 1 != ctr.reviveCard2Floor)
         {
             this.halfLine = 1;
+            // A half floor spawns no enemy, so its pickup must not dodge the last floor's.
+            ctr.hasNewEnemy = false;
             Line newLine = GetNewLine(true);
             newLine.id = lastLineID + 1;
             if (UnityEngine.Random.Range(0, 2) == 0)

@@ -494,8 +494,9 @@ public class PlayerCtr : MonoBehaviour
                     currentLineID = touchLine.id;
                     ctr.view.floorTxt.text = ctr.data.currentScore.ToString();
                     state = PlayerState.idle;
-                    // Every 5th score steps the color index through 1 to 4 and wraps back to 1.
-                    if ((ctr.data.currentScore) % 5 == 0)
+                    // Each score that reaches or passes a multiple of 5, skipped lines included,
+                    // steps the color index through 1 to 4 and wraps back to 1.
+                    if ((ctr.data.currentScore) / 5 != (ctr.data.currentScore - newLine) / 5)
                     {
                         ctr.needChangeVol = true;
                         ctr.colorIndex++;

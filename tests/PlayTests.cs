@@ -64,7 +64,7 @@ public class PlayTests
     [Fact]
     public void AJumpThatFallsBackOntoTheRopeItLeftGoesOn()
     {
-        using var game = new TestGame().Play(seed: 5);
+        using var game = new TestGame().Play(seed: 4);
         while (game.Rope(game.Cat.currentLineID + 1).anotherLine != null && game.Ctr.gameState == GameStateEnum.PLAY) game.Climb();
         int rope = game.Cat.currentLineID;
         // Aimed away from the half rope above, the cat cannot catch it and comes back down.
