@@ -89,7 +89,7 @@ public class LoginManager : SingletonBaseMono<LoginManager>
 		map.Add("app_sign", sign);
 		string data = GetParams(map);
 
-		UnityWebRequest request = UnityWebRequest.Get(GlobalData.LoginURL + data);
+		using UnityWebRequest request = UnityWebRequest.Get(GlobalData.LoginURL + data);
 		// Parameters travel in the query string although the method is POST; login sends no body.
 		request.method = "POST";
 		yield return request.SendWebRequest();
@@ -140,7 +140,7 @@ public class LoginManager : SingletonBaseMono<LoginManager>
 		map.Add("app_sign", sign);
 		string data = GetParams(map);
 
-		UnityWebRequest request = UnityWebRequest.Get(GlobalData.UpRankURL + data);
+		using UnityWebRequest request = UnityWebRequest.Get(GlobalData.UpRankURL + data);
 		request.method = "POST";
 		// The JSON body is not covered by the signature; only the query parameters are signed.
 		byte[] postData = System.Text.Encoding.UTF8.GetBytes(JsonUtility.ToJson(rank));

@@ -74,7 +74,7 @@ public class Updater : SingletonBaseMono<Updater>
         sortMap.Add("app_sign", sign);
         string newchaURL = GetParams(sortMap);
 
-        UnityWebRequest request = UnityWebRequest.Get(GlobalData.CheckUpdateUrl + newchaURL);
+        using UnityWebRequest request = UnityWebRequest.Get(GlobalData.CheckUpdateUrl + newchaURL);
         request.SetRequestHeader("Content-Type", "application/json");
 
         yield return request.SendWebRequest();

@@ -21,7 +21,7 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         private readonly Dictionary<string, string> headers = new Dictionary<string, string>();
@@ -65,6 +65,13 @@ namespace UnityEngine.Networking
                 error = e is HttpRequestException && e.InnerException != null ? e.InnerException.Message : e.Message;
             }
             return new UnityWebRequestAsyncOperation { isDone = true };
+        }
+
+        /// <summary>Releases the request's handlers, as the engine frees their buffers.</summary>
+        public void Dispose()
+        {
+            uploadHandler = null;
+            downloadHandler = null;
         }
 
     }
