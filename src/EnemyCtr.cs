@@ -102,7 +102,7 @@ public class EnemyCtr : MonoBehaviour
         }
         else
         {
-            rig.position += (Vector2)forward * leftOrRight * Time.deltaTime * moveSpd;
+            rig.position += forward * leftOrRight * Time.deltaTime * moveSpd;
         }
     }
 

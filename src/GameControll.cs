@@ -177,11 +177,10 @@ public class GameControll : MonoBehaviour
 		// Instance.
 		s_Instance = this;
 		CheckSaveData();
-		// Reading each singleton's Instance makes it exist at startup; the bool cast is there only
-		// so the expression is a statement.
-		_ = (bool)SingletonBaseMono<AdsControl>.Instance;
-		_ = (bool)SingletonBaseMono<LoginManager>.Instance;
-		_ = (bool)SingletonBaseMono<Updater>.Instance;
+		// Reading each singleton's Instance makes it exist at startup.
+		_ = SingletonBaseMono<AdsControl>.Instance;
+		_ = SingletonBaseMono<LoginManager>.Instance;
+		_ = SingletonBaseMono<Updater>.Instance;
 	}
 
 	private void Start()
@@ -201,7 +200,7 @@ public class GameControll : MonoBehaviour
 	{
 		float designAspect = 1.777775f;
 		float screenWidth = Screen.width;
-		float aspect = (float)Screen.height / screenWidth;
+		float aspect = Screen.height / screenWidth;
 		// Ratios are matched as three-decimal strings, so 1920x1080 (1.7778) becomes "1.778" and
 		// takes the -1.6 offset. Any ratio not listed keeps the cameraPosModfy value already set.
 		if (aspect.ToString("F3") == "1.778" || aspect.ToString("F3") == "1.783")
@@ -770,7 +769,7 @@ public class GameControll : MonoBehaviour
 		{
 			enemyCtr.gameObject.SetActive(value: true);
 		}
-		if ((bool)enemyCtr.rig)
+		if (enemyCtr.rig)
 		{
 			enemyCtr.rig.velocity = Vector2.zero;
 		}
@@ -977,7 +976,7 @@ public class GameControll : MonoBehaviour
 	private IEnumerator DisplayCoin()
 	{
 		// Needs GoldCoin > 0, or the interval divides by zero; both callers guard this.
-		WaitForSeconds timer = ((data.GoldCoin <= 20) ? new WaitForSeconds(1f / (float)data.GoldCoin) : new WaitForSeconds(2f / (float)data.GoldCoin));
+		WaitForSeconds timer = ((data.GoldCoin <= 20) ? new WaitForSeconds(1f / data.GoldCoin) : new WaitForSeconds(2f / data.GoldCoin));
 		while (tempCoin < data.GoldCoin)
 		{
 			yield return timer;
@@ -1015,7 +1014,7 @@ public class GameControll : MonoBehaviour
 		{
 			int todayBestOffset = data.todayBestScore - player.currentLineID;
 			view.todayBestMark.text = $"今日最高\n{data.todayBestScore}";
-			todayPos = new Vector3(0f, player.currentLine.transform.position.y + (float)todayBestOffset * (float)lineGridDelta + 2f, 0f);
+			todayPos = new Vector3(0f, player.currentLine.transform.position.y + todayBestOffset * lineGridDelta + 2f, 0f);
 			view.todayBestMark.transform.parent.position = todayPos;
 			view.todayBestMark.transform.parent.gameObject.SetActive(value: true);
 		}
@@ -1023,7 +1022,7 @@ public class GameControll : MonoBehaviour
 		{
 			int lastOffset = data.todayLastScore - player.currentLineID;
 			view.lastmark.text = $"上局最高\n{data.todayLastScore}";
-			todayLast = new Vector3(0f, player.currentLine.transform.position.y + (float)lastOffset * (float)lineGridDelta + 2f, 0f);
+			todayLast = new Vector3(0f, player.currentLine.transform.position.y + lastOffset * lineGridDelta + 2f, 0f);
 			view.lastmark.transform.parent.position = todayLast;
 			view.lastmark.transform.parent.gameObject.SetActive(value: true);
 		}
@@ -1031,7 +1030,7 @@ public class GameControll : MonoBehaviour
 		{
 			int bestOffset = data.bestScore - player.currentLineID;
 			view.bestScoreMark.text = $"历史最高\n{data.bestScore}";
-			topBest = new Vector3(0f, player.currentLine.transform.position.y + (float)bestOffset * (float)lineGridDelta + 2f, 0f);
+			topBest = new Vector3(0f, player.currentLine.transform.position.y + bestOffset * lineGridDelta + 2f, 0f);
 			view.bestScoreMark.transform.parent.position = topBest;
 			view.bestScoreMark.transform.parent.gameObject.SetActive(value: true);
 		}
@@ -1415,8 +1414,8 @@ public class GameControll : MonoBehaviour
 
 	public void SkinAnimalItemTxt()
 	{
-		view.skinProcess.fillAmount = (float)data.skinItemNum / 10f;
-		view.animalProcess.fillAmount = (float)data.animalItemNum / 10f;
+		view.skinProcess.fillAmount = data.skinItemNum / 10f;
+		view.animalProcess.fillAmount = data.animalItemNum / 10f;
 		view.skinNumTxt.text = data.skinItemNum.ToString();
 		view.animalNumTxt.text = data.animalItemNum.ToString();
 		view.getSkinItemBtn.gameObject.SetActive(data.skinItemNum >= 10);

@@ -141,17 +141,17 @@ public class LineGroup : MonoBehaviour
         if (catCanNum < 5 && buildFloorNum > 4)
         {
             catCanNum += 1;
-            newCan = (GameObject)GameObject.Instantiate(ctr.catCan);
+            newCan = GameObject.Instantiate(ctr.catCan);
         }
         else if (UnityEngine.Random.Range(0, 3) > 0 && catCanNum < 5)
         {
             catCanNum += 1;
-            newCan = (GameObject)GameObject.Instantiate(ctr.catCan);
+            newCan = GameObject.Instantiate(ctr.catCan);
         }
         else if (buildGoldCoinNum < 2)
         {
             buildGoldCoinNum += 1;
-            newCan = (GameObject)GameObject.Instantiate(ctr.goldCoin);
+            newCan = GameObject.Instantiate(ctr.goldCoin);
         }
         if (newCan != null)
         {

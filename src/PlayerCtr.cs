@@ -335,7 +335,7 @@ public class PlayerCtr : MonoBehaviour
         {
             fillPowerDelta = 0;
         }
-        tempV2 = Vector2.ClampMagnitude(jumpForce, (float)maxNormalPower);
+        tempV2 = Vector2.ClampMagnitude(jumpForce, maxNormalPower);
         jumpForce = tempV2;
 
 
