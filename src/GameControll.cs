@@ -981,9 +981,8 @@ public class GameControll : MonoBehaviour
 		{
 			yield return timer;
 			AudioManager.Instance.OneShotSound(AudioManager.Instance.getItem);
-			int coinShown = playerhavecoinTemp + 1;
-			playerhavecoinTemp = coinShown;
-			view.mainGoldCoinTxt.text = coinShown.ToString();
+			playerhavecoinTemp++;
+			view.mainGoldCoinTxt.text = playerhavecoinTemp.ToString();
 			tempCoin++;
 			view.deadGoldCoinTxt.text = tempCoin.ToString();
 		}
@@ -1051,10 +1050,9 @@ public class GameControll : MonoBehaviour
 		if (data.currentScore > data.bestScore)
 		{
 			st = DateTime.Now - new DateTime(1970, 1, 1, 0, 0, 0);
-			double totalSeconds = st.TotalSeconds;
 			LoginManager.RankData rankData = new LoginManager.RankData();
 			rankData.start_time = (long)startTime;
-			rankData.end_time = (long)totalSeconds;
+			rankData.end_time = (long)st.TotalSeconds;
 			rankData.score = data.currentScore;
 			SingletonBaseMono<LoginManager>.Instance.UpLoadRank(rankData);
 			data.bestScore = data.currentScore;
@@ -1196,8 +1194,7 @@ public class GameControll : MonoBehaviour
 	public bool CheckIsNewDate()
 	{
 		st = DateTime.Now - new DateTime(1970, 1, 1, 0, 0, 0);
-		string dateText = DateTime.Today.ToString("yyyyMMdd");
-		dateNowInt = int.Parse(dateText);
+		dateNowInt = int.Parse(DateTime.Today.ToString("yyyyMMdd"));
 		if (PlayerPrefs.HasKey("CybeCatDate"))
 		{
 			dateHaveInt = PlayerPrefs.GetInt("CybeCatDate");
@@ -1339,12 +1336,11 @@ public class GameControll : MonoBehaviour
 
 	private void RemoveEnemy(EnemyCtr enemy)
 	{
-		GameObject enemyObject = enemy.gameObject;
 		if (enemyList.Contains(enemy))
 		{
 			enemyList.Remove(enemy);
 		}
-		UnityEngine.Object.Destroy(enemyObject);
+		UnityEngine.Object.Destroy(enemy.gameObject);
 	}
 
 	public void AddGoldCoin()

@@ -34,8 +34,7 @@ public class MD5Helper
         // The text is hashed as UTF-8, so it matches the byte[] overload given the UTF-8 bytes of
         // the same text.
         byte[] buffer = Encoding.UTF8.GetBytes(str);
-        string MD5 = CalcMD5(buffer);
-        return MD5;
+        return CalcMD5(buffer);
     }
 
     /// <summary>

@@ -162,12 +162,11 @@ public class WheelStore : FuncControl
                 //時間一到，判定指到的數字
                 if (timeCtr >= endTime && allItem[i].anchoredPosition.x >= 520 && allItem[i].anchoredPosition.x <= 541&& giftName == allItem[i].name)
                 {
-                    string btn = allItem[i].name;
                     // Turning the grid layout back on snaps the items into their grid positions.
                     contain.enabled = true;
                     betDone = true;
                     lightRing.color = Color.white;
-                    ctr.StartCoroutine(GetResult(btn));
+                    ctr.StartCoroutine(GetResult(allItem[i].name));
                 }
                 // An item that has passed 1740 moves to the front, placed 400 left of the previous
                 // first item, so the strip loops without end.

@@ -61,7 +61,6 @@ public class uiMessageBox : SingletonBaseMono<uiMessageBox>
         enumMsgBoxType type = data._type;
         string szText = data._text;
         float timeLimit = data._timeLimit;
-        string szTitle = data._title;
         string btnText = data._btnOKText;
 
         m_LabelTitle.text = data._title;
