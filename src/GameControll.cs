@@ -122,7 +122,7 @@ public class GameControll : MonoBehaviour
 
 	private double startTime;
 
-	private WaitForSeconds ti = new WaitForSeconds(1f);
+	private WaitForSeconds bannerPauseWait = new WaitForSeconds(1f);
 
 	private WaitForSeconds wait = new WaitForSeconds(1.5f);
 
@@ -529,7 +529,7 @@ public class GameControll : MonoBehaviour
 	/// </summary>
 	private IEnumerator BannerPauseOff()
 	{
-		yield return ti;
+		yield return bannerPauseWait;
 		bannerPause = false;
 	}
 
@@ -976,10 +976,10 @@ public class GameControll : MonoBehaviour
 	private IEnumerator DisplayCoin()
 	{
 		// Needs GoldCoin > 0, or the interval divides by zero; both callers guard this.
-		WaitForSeconds timer = ((data.GoldCoin <= 20) ? new WaitForSeconds(1f / data.GoldCoin) : new WaitForSeconds(2f / data.GoldCoin));
+		WaitForSeconds coinTick = ((data.GoldCoin <= 20) ? new WaitForSeconds(1f / data.GoldCoin) : new WaitForSeconds(2f / data.GoldCoin));
 		while (tempCoin < data.GoldCoin)
 		{
-			yield return timer;
+			yield return coinTick;
 			AudioManager.Instance.OneShotSound(AudioManager.Instance.getItem);
 			playerhavecoinTemp++;
 			view.mainGoldCoinTxt.text = playerhavecoinTemp.ToString();
@@ -1627,10 +1627,10 @@ public class GameControll : MonoBehaviour
 	public void GetSkinMsgOut(int skinIndex)
 	{
 		view.getSkinIMG.sprite = player.animaSkin[skinIndex];
-		IdlePlayer component = view.getSkinIMG.GetComponent<IdlePlayer>();
-		component.skinID = skinIndex;
-		component.isSkinAni = true;
-		component.Start();
+		IdlePlayer idlePlayer = view.getSkinIMG.GetComponent<IdlePlayer>();
+		idlePlayer.skinID = skinIndex;
+		idlePlayer.isSkinAni = true;
+		idlePlayer.Start();
 		PlayerPrefs.SetInt("CyberCatHasSkin_" + skinIndex, 0);
 		SkinAnimalItemTxt();
 		view.getItemsBG.gameObject.SetActive(value: false);
@@ -1705,13 +1705,13 @@ public class GameControll : MonoBehaviour
 		}
 		if (needCreatCatCanmove)
 		{
-			RectTransform component = UnityEngine.Object.Instantiate(canMoveObj[0].gameObject, canMoveObj[0].transform.parent, worldPositionStays: false).GetComponent<RectTransform>();
-			component.GetComponent<CatCanMove>().isGold = isGold;
-			component.GetChild(0).GetComponent<Image>().sprite = (isGold ? view.goldSpr : view.catCanSpr);
-			component.gameObject.SetActive(value: true);
-			component.transform.position = pos;
-			component.GetComponent<CatCanMove>().isOverPane = isLeftTopGold;
-			canMoveObj.Add(component);
+			RectTransform newCanMove = UnityEngine.Object.Instantiate(canMoveObj[0].gameObject, canMoveObj[0].transform.parent, worldPositionStays: false).GetComponent<RectTransform>();
+			newCanMove.GetComponent<CatCanMove>().isGold = isGold;
+			newCanMove.GetChild(0).GetComponent<Image>().sprite = (isGold ? view.goldSpr : view.catCanSpr);
+			newCanMove.gameObject.SetActive(value: true);
+			newCanMove.transform.position = pos;
+			newCanMove.GetComponent<CatCanMove>().isOverPane = isLeftTopGold;
+			canMoveObj.Add(newCanMove);
 		}
 	}
 }

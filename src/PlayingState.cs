@@ -105,13 +105,13 @@ public class PlayingState : FSMState
                 // Sorting layers are named by number: the lower piece's children take "1", "2"…,
                 // the upper piece's take the same index plus 4, e.g. child 0 gets "1" below and
                 // "5" above.
-                int temp = i + 1;
-                mCTR.view.bgtran[1].GetChild(i).GetComponent<SpriteRenderer>().sortingLayerName = "" + temp;
-                mCTR.view.bgtran[0].GetChild(i).GetComponent<SpriteRenderer>().sortingLayerName = "" + (temp + 4);
+                int sortingLayer = i + 1;
+                mCTR.view.bgtran[1].GetChild(i).GetComponent<SpriteRenderer>().sortingLayerName = "" + sortingLayer;
+                mCTR.view.bgtran[0].GetChild(i).GetComponent<SpriteRenderer>().sortingLayerName = "" + (sortingLayer + 4);
                 for(int j = 0; j < mCTR.view.bgtran[1].GetChild(i).childCount; j++)
                 {
-                    mCTR.view.bgtran[1].GetChild(i).GetChild(j).GetComponent<SpriteRenderer>().sortingLayerName = "" + temp;
-                    mCTR.view.bgtran[0].GetChild(i).GetChild(j).GetComponent<SpriteRenderer>().sortingLayerName = "" + (temp + 4);
+                    mCTR.view.bgtran[1].GetChild(i).GetChild(j).GetComponent<SpriteRenderer>().sortingLayerName = "" + sortingLayer;
+                    mCTR.view.bgtran[0].GetChild(i).GetChild(j).GetComponent<SpriteRenderer>().sortingLayerName = "" + (sortingLayer + 4);
                 }
             }
             

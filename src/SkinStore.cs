@@ -180,22 +180,22 @@ public class SkinStore : FuncControl
         {
             // Relies on the dontHaveSkinID list from the last OnEnterFunc; the Contains check
             // below tolerates an id that has already been removed.
-            int truckRandom = dontHaveSkinID[Random.Range(0, dontHaveSkinID.Count)];
-            PlayerPrefs.SetInt("CyberCatHasSkin_" + truckRandom, 1);
-            ctr.GetSkinMsgOut(truckRandom);
-            if (dontHaveSkinID.Contains(truckRandom))
+            int skinID = dontHaveSkinID[Random.Range(0, dontHaveSkinID.Count)];
+            PlayerPrefs.SetInt("CyberCatHasSkin_" + skinID, 1);
+            ctr.GetSkinMsgOut(skinID);
+            if (dontHaveSkinID.Contains(skinID))
             {
-                dontHaveSkinID.Remove(truckRandom);
+                dontHaveSkinID.Remove(skinID);
             }
         }
         else
         {
-            int truckRandom = haveAnimalList[Random.Range(0, haveAnimalList.Count)];
-            PlayerPrefs.SetInt("CyberCatHasSkin_" + truckRandom, 1);
-            ctr.GetSkinMsgOut(truckRandom);
-            if (dontHaveSkinID.Contains(truckRandom))
+            int skinID = haveAnimalList[Random.Range(0, haveAnimalList.Count)];
+            PlayerPrefs.SetInt("CyberCatHasSkin_" + skinID, 1);
+            ctr.GetSkinMsgOut(skinID);
+            if (dontHaveSkinID.Contains(skinID))
             {
-                dontHaveSkinID.Remove(truckRandom);
+                dontHaveSkinID.Remove(skinID);
             }
         }
     }
@@ -206,17 +206,17 @@ public class SkinStore : FuncControl
     /// </summary>
     public void CheckAnimal()
     {
-        int truckRandom = 0;
+        int skinID = 0;
         do
         {
-            truckRandom = animalSkin[Random.Range(0, animalSkin.Count)];
-        } while (PlayerPrefs.HasKey("CyberCatHasSkin_" + truckRandom));
+            skinID = animalSkin[Random.Range(0, animalSkin.Count)];
+        } while (PlayerPrefs.HasKey("CyberCatHasSkin_" + skinID));
         // Stored value 0 still counts as owned, because every ownership check only tests HasKey.
-        PlayerPrefs.SetInt("CyberCatHasSkin_" + truckRandom, 0);
-        ctr.GetSkinMsgOut(truckRandom);
-        if (dontHaveSkinID.Contains(truckRandom))
+        PlayerPrefs.SetInt("CyberCatHasSkin_" + skinID, 0);
+        ctr.GetSkinMsgOut(skinID);
+        if (dontHaveSkinID.Contains(skinID))
         {
-            dontHaveSkinID.Remove(truckRandom);
+            dontHaveSkinID.Remove(skinID);
         }
         ctr.SkinAnimalItemTxt();
     }

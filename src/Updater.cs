@@ -72,9 +72,9 @@ public class Updater : SingletonBaseMono<Updater>
 
         string sign = GetSign(sortMap, GlobalData.AppSecret);
         sortMap.Add("app_sign", sign);
-        string newchaURL = GetParams(sortMap);
+        string parameters = GetParams(sortMap);
 
-        using UnityWebRequest request = UnityWebRequest.Get(GlobalData.CheckUpdateUrl + newchaURL);
+        using UnityWebRequest request = UnityWebRequest.Get(GlobalData.CheckUpdateUrl + parameters);
         request.SetRequestHeader("Content-Type", "application/json");
 
         yield return request.SendWebRequest();

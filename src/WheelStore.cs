@@ -286,20 +286,20 @@ public class WheelStore : FuncControl
         // The number before "_" is the prize amount, e.g. "2_Skin" grants 2.
         if (name.Contains("_Skin"))
         {
-            int skinid = int.Parse(name.Split('_')[0]);
-            ctr.ChangeSkinItem(skinid);
+            int amount = int.Parse(name.Split('_')[0]);
+            ctr.ChangeSkinItem(amount);
         }
         else if (name.Contains("_Animal"))
         {
-            int id = int.Parse(name.Split('_')[0]);
+            int amount = int.Parse(name.Split('_')[0]);
             // Once every animal is owned, an animal prize turns into skin items.
             if (ctr.CheckAnimalAllHave())
             {
-                ctr.ChangeSkinItem(id);
+                ctr.ChangeSkinItem(amount);
             }
             else
             {
-                ctr.ChangeAnimalItem(id);
+                ctr.ChangeAnimalItem(amount);
             }
         }
         else
